@@ -12,7 +12,7 @@ using UnityEngine.Networking;
 /// </summary>
 public class API_Manager : MonoBehaviour
 {
-    private const string WEB_ADRESS = "https://game-api.example/";
+    private static readonly string WEB_ADRESS = Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://game-api.example/";
     /// <summary>
     /// Set in Awake; the last API_Manager to wake replaces any earlier one, and calls made before
     /// any Awake fail on a null instance.
@@ -141,7 +141,7 @@ public class API_Manager : MonoBehaviour
     private static IEnumerator _POST<I>(string path, I dataToSend, Action<bool> callback, bool logError)
         where I : class
     {
-        string url = "https://game-api.example//" + path;
+        string url = Path.Combine(WEB_ADRESS, path);
         byte[] jsonBinary = ConvertJsonToBinary(dataToSend);
         var request = new UnityWebRequest(url, HttpMethod.POST.ToString())
         {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 
 public class ChunkLight : MonoBehaviour

@@ -63,7 +63,7 @@ public class ElasticLayoutGroup : MonoBehaviour
 		}
 	}
 
-	public void AddChild(RectTransform newChildRect, bool resetPosition, int? index)
+	public void AddChild(RectTransform newChildRect, bool resetPosition = false, int? index = null)
 	{
 		newChildRect.SetParent(this.transform);
 		if (index != null) newChildRect.SetSiblingIndex((int)index);

@@ -1,4 +1,4 @@
-using Tweany;
+using static Tweany;
 using UnityEngine;
 
 public class Energy_Hovered_Handler : MonoBehaviour

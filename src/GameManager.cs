@@ -1,5 +1,4 @@
 using Unity.VisualScripting;
-using static Mono.EntityManager;
 
 /// <summary>
 /// Loads the named save if present, otherwise creates a new game, and forwards logic and render

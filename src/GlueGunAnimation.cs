@@ -33,7 +33,7 @@ public class GlueGunAnimation : MonoBehaviour
     public void Shoot()
     {
         // Restarts from 0 each shot, so the recoil lasts exactly one reload.
-        tweaner.Ease(0, 1, Tweany.TweanyTyp.Linear, ReloadTime);
+        tweaner.Ease(0, 1, TweanyTyp.Linear, ReloadTime);
     }
 
     void OnChange(float proAnimation)

@@ -1,4 +1,4 @@
-using SaveData;
+using static SaveData;
 
 /// <summary>
 /// Implementers copy their state into the shared Game object and later read it back from that

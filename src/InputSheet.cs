@@ -1,7 +1,6 @@
 using Logic.Towers;
 using Unity.Mathematics;
 using UnityEngine;
-using static ChunkManager;
 
 /// <summary>
 /// Shared hub of input events and state: the input handler raises and writes, other systems

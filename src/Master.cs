@@ -3,7 +3,6 @@ using UnityEngine;
 using Sprache;
 using static SettingsManager;
 using Mono;
-using static FaulgemeinsameProjekte_lib.Helper.ExtenisonMethode.Unity.ColorExtensionMethode;
 
 /// <summary>
 /// Per-scene root: builds the settings and game managers and drives their per-frame updates.

@@ -3,10 +3,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using Unity.Mathematics;
-using EO;
-using Get.SphereVolume;
 using UnityEngine.Rendering.PostProcessing;
-using FullscreenShader.Runtime;
 using System.Runtime.CompilerServices;
 using Unity.VisualScripting;
 

@@ -1,7 +1,7 @@
 using UI;
 using UnityEngine;
 using Mono;
-using static FaulgemeinsameProjekte_lib.Helper.ExtenisonMethode.Scripts.SaveManager.SaveHandler;
+using static SaveHandler;
 using static SettingsManager;
 
 public class SaveManager_Game
@@ -61,9 +61,9 @@ public class SaveManager_Game
             game?.Dispose();
             game = new Logic.Game(prefabManager, mainUI, particleManager, soundManager, this, settingsManager, false);
             game.SpredSaveData(saveData);
-            // Writes straight back after loading, so the file on disk takes the current format and
-            // gets its daily backup.
-            SaveMain(cuuretSaveFileName, saveData, BackupManager.AutoSaveLevel.none, keepOneBackupPerDay: true);
+            // Writes straight back after loading, so the file on disk takes the current format
+            // at once.
+            SaveMain(cuuretSaveFileName, saveData);
 
             return game;
         }
@@ -77,6 +77,6 @@ public class SaveManager_Game
     {
         game.CollectSaveData(saveData);
 
-        SaveMain(cuuretSaveFileName, saveData, BackupManager.AutoSaveLevel.none, keepOneBackupPerDay: true);
+        SaveMain(cuuretSaveFileName, saveData);
     }
 }

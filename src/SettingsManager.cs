@@ -1,10 +1,10 @@
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
-using SaveData;
+using static SaveData;
 using UnityEngine.Serialization;
 using System.Collections.Generic;
 using UnityEngine.TextCore;
-using Mono.SoundManager;
+using static Mono.SoundManager;
 using System.Linq;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mono.SoundManager;
+using static Mono.SoundManager;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

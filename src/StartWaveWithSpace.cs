@@ -11,7 +11,7 @@ public class StartWaveWithSpace : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            Logic.WaveManager.instance.GoToNextWaveInBreak();
+            Logic.WaveManager.instance.TryStartWave();
         }      
     }
 }

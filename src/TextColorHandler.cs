@@ -21,12 +21,12 @@ public class TextColorHandler : MonoBehaviour
 
     private void UpdateColor()
     {
-        List<PrefabManager> prefabs  = FindObjectsWithScript<PrefabManager>();
+        List<UI.PrefabManager> prefabs  = FindObjectsWithScript<UI.PrefabManager>();
         // Exactly one active PrefabManager must be in the scene; none or several throw.
         // FindObjectsByType skips inactive objects by default.
         if(prefabs.Count != 1)
             throw new Exception($"Erwartet wurde genau ein PrefabManager, gefunden: {prefabs.Count}");
-        PrefabManager prefabManager = prefabs[0];
+        UI.PrefabManager prefabManager = prefabs[0];
 
         TMP_Text textComponent = gameObject.GetComponent<TMP_Text>();
 

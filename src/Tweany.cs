@@ -294,7 +294,7 @@ public class Tweany : MonoBehaviour
         }
 
 
-        public void Ease(T? start, T target, TweanyTyp tweanyTyp, float duration, Action actionDone, float delay)
+        public void Ease(T? start, T target, TweanyTyp tweanyTyp, float duration, Action actionDone = null, float delay = 0)
         {
 
             // A killed tweener cannot be restarted.
@@ -411,7 +411,7 @@ public class Tweany : MonoBehaviour
 
         private void SetValue(bool forceUpdate)
         {
-            float valueChange = Ease(currentPro, tweanyTyp);
+            float valueChange = Tweany.Ease(currentPro, tweanyTyp);
             currentVal = lerpFunc(start, target, valueChange);
 
             // onChange fires only on a real change, unless forced.
@@ -450,7 +450,7 @@ public class Tweany : MonoBehaviour
             SetValue(true);
         }
 
-        public void Ease(float? start, float target, TweanyTyp tweanyTyp, float duration, Action actionDone, float delay)
+        public void Ease(float? start, float target, TweanyTyp tweanyTyp, float duration, Action actionDone = null, float delay = 0)
         {
 
             if (isKilled) { throw new Exception("TweanerFloat wurde berits gekillt"); }
@@ -485,6 +485,11 @@ public class Tweany : MonoBehaviour
 
         }
 
+        public void Ease(float targetValue, TweanyTyp tweanyTyp, float duration)
+        {
+            Ease(null, targetValue, tweanyTyp, duration);
+        }
+
         public void Kill()
         {
             if (isKilled)
@@ -497,7 +502,7 @@ public class Tweany : MonoBehaviour
             instance.currentTweaners_Float.Remove(this);
             isKilled = true;
         }
-        public void Stop(bool scipToEnd)
+        public void Stop(bool scipToEnd = false)
         {
 
             // Skipping to the end happens only if the tween was still running.
@@ -548,7 +553,7 @@ public class Tweany : MonoBehaviour
 
         private void SetValue(bool forceUpdate)
         {
-            float valueChange = Ease(currentPro, tweanyTyp);
+            float valueChange = Tweany.Ease(currentPro, tweanyTyp);
             currentVal = Get.Math.Lerp(start, target, valueChange);
             if (forceUpdate || lastSendVal != currentVal)
             {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using TMPro;
-using Tweany;
+using static Tweany;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;

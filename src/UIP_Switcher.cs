@@ -1,8 +1,7 @@
 using System;
 using TMPro;
-using Tweany;
+using static Tweany;
 using Unity.VisualScripting;
-using Unity.VisualScripting.Antlr3.Runtime.Tree;
 using UnityEngine;
 using UnityEngine.UI;
 

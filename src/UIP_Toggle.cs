@@ -1,6 +1,6 @@
 using System;
 using TMPro;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 using UnityEngine.UI;
 

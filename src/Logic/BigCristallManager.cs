@@ -1,6 +1,5 @@
 using SO;
 using UnityEngine;
-using Logic.DataTypes;
 namespace Logic
 {
     public partial class BigCristallManager

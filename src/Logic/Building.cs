@@ -1,5 +1,4 @@
 using System;
-using Inventar;
 using SO;
 using UnityEngine;
 using Mono;

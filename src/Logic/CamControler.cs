@@ -1,8 +1,8 @@
-using Balancing;
-using Balancing.TowerDefece;
+using static Logic.Balancing;
+using static Logic.Balancing.TowerDefece;
 using Get;
 using System;
-using UnityEngine;
+using UnityEngine; using Time = UnityEngine.Time;
 namespace Logic
 {
     /// <summary>

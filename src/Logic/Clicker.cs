@@ -1,4 +1,4 @@
-using Balancing.TowerDefece;
+using static Logic.Balancing.TowerDefece;
 using UnityEngine;
 namespace Logic
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Balancing.TowerDefece;
+using static Logic.Balancing.TowerDefece;
 using JetBrains.Annotations;
 using UI;
 using UnityEngine;
@@ -139,7 +139,7 @@ namespace Logic
         [UsedImplicitly]
         public void KnockBack(int enemyIdx, Vector2 velocity)
         {
-            if (waveManager.status != WaveManager.StatusTyp.InWave) return;
+            if (waveManager.status != WaveManager.StatusTyp.Active) return;
 
             // A heavier enemy gets less speed from the same impulse; the velocity change is the
             // impulse divided by the mass.
@@ -153,7 +153,7 @@ namespace Logic
         /// </summary>
         public bool Demage(int enemyIdx, double demage, bool isDamageTypAgainstMetallic)
         {
-            if (waveManager.status != WaveManager.StatusTyp.InWave) return false;
+            if (waveManager.status != WaveManager.StatusTyp.Active) return false;
 
             if (enemys[enemyIdx].IsMetallic)
             {
@@ -199,7 +199,7 @@ namespace Logic
         /// </summary>
         public void SlowEnemy(int enemyIdx, float slowTime, bool isDamageTypAgainstMetallic)
         {
-            if (waveManager.status != WaveManager.StatusTyp.InWave) return;
+            if (waveManager.status != WaveManager.StatusTyp.Active) return;
 
             if (enemys[enemyIdx].IsMetallic)
             {
@@ -616,7 +616,7 @@ namespace Logic
                 // The groups are filled from scratch every frame and emptied after drawing, so a
                 // change of armour or type shows up on the next frame. Dead enemies stay in their
                 // group and are drawn below the ground rather than removed.
-                if (waveManager.status == WaveManager.StatusTyp.InWave || waveManager.status == WaveManager.StatusTyp.EndOfWave)
+                if (waveManager.status == WaveManager.StatusTyp.Active || waveManager.status == WaveManager.StatusTyp.EndOfWave)
                 {
                     for (int i = 0; i < enemyManager.enemys.Length; i++)
                     {
@@ -898,8 +898,8 @@ namespace Logic
 
             public int AreaDemage(Vector2 center, float radius, double demage, float knockBackStrength, bool fallOf, bool isDamageTypAgainstMetallic)
             {
-                // Damage and knock-back only work during InWave; outside it, 0 is returned.
-                if (enemyManager.waveManager.status != WaveManager.StatusTyp.InWave) return 0;
+                // Damage and knock-back only work during Active; outside it, 0 is returned.
+                if (enemyManager.waveManager.status != WaveManager.StatusTyp.Active) return 0;
 
                 var sqr = radius * radius;
 

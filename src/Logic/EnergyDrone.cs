@@ -115,7 +115,7 @@ namespace Logic
 
 			// When a wave starts during the outward flight, the drone turns home and onAbbruch
 			// runs once, since the mode leaves the outward states.
-			if (waveManager.status == WaveManager.Status.WaveRunning)
+			if (waveManager.status == WaveManager.StatusTyp.Active)
 			{
 				if (mode == Mode.Hinweg_GoUp || mode == Mode.Hinweg_GoHorizontal || mode == Mode.Hinweg_GoDown)
 				{

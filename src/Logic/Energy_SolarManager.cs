@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Logic;
 using UI;
-using UnityCommonPorts;
 using UnityEngine;
 using UnityEngine.Assertions;
 using static SaveData.Game;

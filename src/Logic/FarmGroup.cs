@@ -3,7 +3,7 @@ using UI;
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using SaveData;
+using static SaveData;
 
 namespace Logic
 {

@@ -1,5 +1,5 @@
-using Balancing;
-using Balancing.TowerDefece;
+using static Logic.Balancing;
+using static Logic.Balancing.TowerDefece;
 using Get;
 using System;
 using System.Collections.Generic;

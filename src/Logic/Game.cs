@@ -1,4 +1,4 @@
-using SaveData;
+using static SaveData;
 using UI;
 using UnityEngine;
 using UnityEngine.Events;

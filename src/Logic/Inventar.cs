@@ -1,4 +1,4 @@
-using SaveData;
+using static SaveData;
 using System;
 using UnityEngine;
 

@@ -1,10 +1,10 @@
-using System;
+using System; using Mono;
 using System.Collections.Generic;
 using Unity.Mathematics;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
-using static Logic.Get.Time;
+using static Get.Time;
 
 namespace Logic
 {
@@ -25,7 +25,7 @@ namespace Logic
             });
         }
 
-        public void SpawnGold_multipleIcons(Vector3 position, double ammount, int iconCount)
+        public void SpawnGold_multipleIcons(Vector3 position, double ammount, int iconCount = 1)
         {
             void SpawnGold(Vector3 c, double d)
             {

@@ -35,7 +35,7 @@ namespace Logic
             this.TotalCount = saveData.matallicPenetrationManager.TotalCount;
         }
 
-        public double GetPrice(int offset)
+        public double GetPrice(int offset = 0)
         {
             return Balancing.TowerDefece.Tower.PriceMetallPenetration(TotalCount+ offset);
         }

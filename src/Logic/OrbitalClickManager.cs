@@ -40,7 +40,7 @@ namespace Logic
         {
             // Fires only during a break and outside the short cooldown, and only when the mouse
             // ray actually hit the ground.
-            if (waveManager.status == WaveManager.Status.IS_IN_BREAK && timerBlocked <= 0 && inputSheet.td.MouseIntersectionPoint != null)
+            if (waveManager.status == WaveManager.StatusTyp.Inactive && timerBlocked <= 0 && inputSheet.td.MouseIntersectionPoint != null)
             {
                 SpawnRocket((Vector3)inputSheet.td.MouseIntersectionPoint);
                 timerBlocked = BLOCK_TIME;

@@ -1,5 +1,3 @@
-using DataConfig.Game.Placable;
-using Logic.KI_Logic;
 using System;
 using UnityEngine;
 namespace Logic

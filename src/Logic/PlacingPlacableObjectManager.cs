@@ -3,7 +3,6 @@ using UI;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.Events;
-using static Logic.Grid;
 
 namespace Logic
 {

@@ -6,7 +6,6 @@ using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
 using static SaveData;
-using static TransitionManager;
 
 namespace Logic
 {

@@ -1,5 +1,3 @@
-using DataConfig.Game.Placable;
-using Logic.KI_Logic;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,4 +1,4 @@
-using Tweany;
+using static Tweany;
 using UnityEngine;
 
 namespace Logic

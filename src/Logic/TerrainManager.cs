@@ -1,11 +1,9 @@
-using KaimiraGames;
 using Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Unity.Mathematics;
 using UnityEngine;
-using static PlacableObjectManager;
 using static SaveData.Game;
 
 namespace Logic

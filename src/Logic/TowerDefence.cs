@@ -1,7 +1,6 @@
-using GLib;
 using Logic.Towers;
 using Mono;
-using SaveData;
+using static SaveData;
 using System;
 using UI;
 using UnityEngine;

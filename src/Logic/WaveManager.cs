@@ -1,11 +1,11 @@
-using SaveData;
-using System;
+using static SaveData;
+using System; using Mono;
 using System.Linq;
 using UI;
 using UnityEngine;
 using static Logic.BuildingManager;
 using static Logic.FogChunkManager;
-using static Logic.Get.Time;
+using static Get.Time;
 using static Logic.Tower;
 
 namespace Logic
@@ -18,6 +18,7 @@ namespace Logic
     {
         public const int WAVE_COUNT = 5;
         public const int LVL_COUNT = 5;
+        public static WaveManager instance;
 
         public int Wave { get; private set; }
         public int Level { get; private set; }
@@ -58,6 +59,7 @@ namespace Logic
             this.mainUi = mainUi;
             this.soundManager = soundManager;
             this.towerDefence = towerDefence;
+            instance = this;
             // StopWave runs delayed after EndWave, which gives the win or lose animation time to
             // play.
             delayer_OnEndWave = new DelayFunction(StopWave);
@@ -205,7 +207,7 @@ namespace Logic
             if (status is StatusTyp.Active)
             {
                 DidLastRoundWin = win;
-                soundManager.PlaySound(win ? SoundManager.SoundType.RoundWon : SoundManager.SoundType.RoundLost);
+                soundManager.PlaySound(win ? SoundManager.SoundType.WinWave : SoundManager.SoundType.LoseWave);
 
                 // Any tower without energy halts auto continuation after this wave.
                 if (buildingManager.TowersWithNoEnergyCount > 0)

@@ -1,15 +1,12 @@
 using System;
 using UnityEngine;
-using UnityEngine.Rendering.Universal;
 using Logic;
 using static Sprache.LanguageManager;
-using static DefenderManager;
 using static GameManager;
 using System.Runtime.InteropServices.ComTypes;
 using UnityEngine.UI;
 using Unity.Mathematics;
 using UnityEngine.Rendering;
-using UnityEngine.Rendering.UI;
 using UnityEngine.UIElements;
 
 namespace Sprache

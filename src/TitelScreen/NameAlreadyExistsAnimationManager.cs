@@ -1,5 +1,5 @@
 using TMPro;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 
 /// <summary>

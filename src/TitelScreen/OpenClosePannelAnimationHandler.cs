@@ -1,5 +1,5 @@
 using System;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 namespace TitelScreen
 {

@@ -1,6 +1,6 @@
 using Sprache;
 using System;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 
 namespace TitelScreen
@@ -28,7 +28,7 @@ namespace TitelScreen
             this.onSelectedEvent = onSelectedEvent;
         }
         /// <summary>
-        /// LerpUnclamped lets BackOut overshoot past full scale. The marker goes 0 to 1, the hover
+        /// LerpUnclamped lets EaseOutBack overshoot past full scale. The marker goes 0 to 1, the hover
         /// scale 0.9 to 1.
         /// </summary>
         private void OnChange_Selected(float t) => transSelected.localScale = Vector3.one * Mathf.LerpUnclamped(0, 1, t);
@@ -38,7 +38,7 @@ namespace TitelScreen
 
         public void SetSelected(bool selected, bool notify)
         {
-            selectedTweany.Ease(null, selected ? 1 : 0, selected ? TweanyTyp.BackOut : TweanyTyp.EaseInOutSine, 0.3f);
+            selectedTweany.Ease(null, selected ? 1 : 0, selected ? TweanyTyp.EaseOutBack : TweanyTyp.EaseInOutSine, 0.3f);
             // Only a click notifies, so the panel selecting a slot itself does not call back into
             // the panel.
             if (selected & notify)

@@ -8,7 +8,7 @@ using static UnityEngine.GraphicsBuffer;
 using UnityEngine.Rendering;
 using static System.Net.Mime.MediaTypeNames;
 using static UI.BuildingInfo;
-using Tweany;
+using static Tweany;
 using Logic;
 
 namespace UI

@@ -1,7 +1,7 @@
 using Logic;
 using System.Collections;
 using TMPro;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -187,16 +187,16 @@ namespace UI
 
         private void UpdateBtns_StartAndStopWave()
         {
-            // Default hides the start button and Inactive shows it. Any other status leaves it as
+            // Active hides the start button and Inactive shows it. Any other status leaves it as
             // it was.
-            if (towerDefence.waveManager.status == WaveManager.StatusTyp.Default)
+            if (towerDefence.waveManager.status == WaveManager.StatusTyp.Active)
                 obj_btn_StartNextWave.SetActive(false);
 
             if (towerDefence.waveManager.status == WaveManager.StatusTyp.Inactive)                
                 obj_btn_StartNextWave.SetActive(true);
 
             // The whole start/stop group stays hidden until the tutorial ends.
-            obj_parent_StartAndStopBtn.SetActive(towerDefence.tutorialManager.status == TutorialManager.Status.End);
+            obj_parent_StartAndStopBtn.SetActive(towerDefence.tutorialManager.status == Logic.TutorialManager.Status.End);
         }
 
         public void BTN_StartNextWave()

@@ -1,5 +1,5 @@
 using TMPro;
-using Tweany;
+using static Tweany;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

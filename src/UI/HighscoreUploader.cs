@@ -1,6 +1,6 @@
 using TitelScreen.Leaderbord;
 using TMPro;
-using Tweany;
+using static Tweany;
 using UI.score;
 using UnityEngine;
 

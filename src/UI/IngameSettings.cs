@@ -1,6 +1,4 @@
 using System.Linq;
-using Settings;
-using ElriLin;
 using SO;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Logic;
-using Settings;
 using TMPro;
 using UnityEngine;
 

@@ -66,10 +66,10 @@ namespace UI
 
             for (int i = 0; i < towers.Length; i++)
             {
-                // During IdelWave dead towers are hidden; otherwise placed towers show until their
+                // During Inactive dead towers are hidden; otherwise placed towers show until their
                 // energy is full.
                 bool isActiveTower = towers[i].IsObjectPlacedDown &&
-                                          (towerDefence.waveManager.status != WaveManager.WaveStatus.IdelWave || towers[i].IsAlive) &&
+                                          (towerDefence.waveManager.status != WaveManager.StatusTyp.Inactive || towers[i].IsAlive) &&
                                           !towers[i].HasFullEnergy;
 
                 // Created even for inactive towers so each bought tower keeps one slot between

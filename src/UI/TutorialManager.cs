@@ -40,12 +40,12 @@ namespace UI
             // called every frame.
             if (oldStatus != status)
             {
-                // The close button is shown again on every status change and hidden only at Start.
+                // The close button is shown again on every status change and hidden only at BuyFirstBuilding.
                 obj_btn_masterMenu_X.SetActive(true);
                 oldStatus = status;
                 // Clears all arrows before enabling at most one for the new status.
                 CloseAll();
-                if (status == Logic.TutorialManager.Status.Start)
+                if (status == Logic.TutorialManager.Status.BuyFirstBuilding)
                     obj_btn_masterMenu_X.SetActive(false);
                 if (status == Logic.TutorialManager.Status.CloseMaserUi)
                     obj_arrow_closeMasterUI.SetActive(true);

@@ -255,8 +255,8 @@ namespace Logic.Towers
             int shootedBombenzeitPunktCount = Get.Math.Lerp(0, transProjectileSpownPoints.Count, shootPro);
 
             // Fires every bomb that is due, one by one, so a long frame still releases each bomb
-            // once. Because the condition is `<`, the index can reach Count when shootPro is 1.
-            while (xRotationData.zuletztGeschosseneBombeIdx < shootedBombenzeitPunktCount)
+            // once.
+            while (xRotationData.zuletztGeschosseneBombeIdx < shootedBombenzeitPunktCount - 1)
             {
                 int bombeIdx = ++xRotationData.zuletztGeschosseneBombeIdx;
                 ShootBomb(bombeIdx);

@@ -121,7 +121,7 @@ namespace Logic.Towers
         public void Update()
         {
             // Bullets stay frozen in place whenever no wave is running.
-            if (waveManager.status == WaveManager.Status.WaveIsRunning)
+            if (waveManager.status == WaveManager.StatusTyp.Active)
             {
                 // Iterates backwards so that RemoveAt(i) does not skip the next bullet.
                 for (int i = currentBullets.Count - 1; i >= 0; i--)

@@ -122,7 +122,7 @@ namespace Logic.Towers
         /// </summary>
         public void Update()
         {
-            if (waveManager.status == WaveManager.WaveStatus.Active)
+            if (waveManager.status == WaveManager.StatusTyp.Active)
             {
                 projectileGroup.Update();
             }

@@ -7,7 +7,7 @@ namespace Logic.Towers
     using UnityEngine;
 
     [Serializable]
-    public class ShockwaveTower : Tower, ITower_UpgradableDeamge, ITower_UpgradableReloadSpeed
+    public class ShockwaveTower : Logic.Tower, ITower_UpgradableDeamge, ITower_UpgradableReloadSpeed
     {
         private enum Satus
         {

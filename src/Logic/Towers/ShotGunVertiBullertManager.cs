@@ -100,7 +100,7 @@ namespace Logic.Towers
         }
         public void Update()
         {
-            if (waveManager.status == WaveManager.WaveStatus.Active)
+            if (waveManager.status == WaveManager.StatusTyp.Active)
             {
                 projectileGroup.Update();
             }

@@ -1,9 +1,7 @@
 namespace Logic.Towers
 {
-    using Balancing.TowerDefece;
-    using Const_Input;
+    using static Balancing.TowerDefece;
     using Mono;
-    using SaveData.Game.PlacabledObject.Building.Tower;
     using System;
     using UnityEngine;
 

@@ -1,0 +1,10 @@
+namespace Get
+{
+    public static class Verschlüsselung
+    {
+        public static string GUID()
+        {
+            return System.Guid.NewGuid().ToString();
+        }
+    }
+}

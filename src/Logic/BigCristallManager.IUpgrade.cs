@@ -1,0 +1,7 @@
+namespace Logic
+{
+    public partial class BigCristallManager
+    {
+        public interface IUpgrade { }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.Ray, written for this project: not Unity's code.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+    }
+}

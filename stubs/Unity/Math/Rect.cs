@@ -1,0 +1,20 @@
+// Stand-in for Unity's UnityEngine.Rect, written for this project: not Unity's code.
+namespace UnityEngine
+{
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+        public Vector2 size => new Vector2(width, height);
+        public Vector2 min => new Vector2(x, y);
+        public Vector2 max => new Vector2(x + width, y + height);
+
+        public bool Contains(Vector2 point) =>
+            point.x >= min.x && point.x < max.x && point.y >= min.y && point.y < max.y;
+    }
+}

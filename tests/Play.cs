@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts on a clean engine: no objects, fresh time and input, its own save folder, and the
+    /// game server stand-in on a free port with API_Manager pointed at it.
+    /// </summary>
+    public abstract class Play : IDisposable
+    {
+        private static GameServer.Server server;
+        protected static GameServer.Server Server => server;
+        protected readonly string saveFolder;
+
+        static Play()
+        {
+            server = new GameServer.Server(FreePort());
+            Environment.SetEnvironmentVariable("GAME_API_URL", $"http://127.0.0.1:{server.Port}/");
+            Player.Scenes.Register();
+        }
+
+        protected Play()
+        {
+            Host.Reset();
+            saveFolder = Path.Combine(Path.GetTempPath(), "td-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(saveFolder);
+            Host.PersistentDataPath = saveFolder;
+        }
+
+        public virtual void Dispose()
+        {
+            Host.Reset();
+            try { Directory.Delete(saveFolder, true); } catch (IOException) { }
+        }
+
+        protected static void Load(SceneSwitcher.SceneTyp scene)
+        {
+            SceneManager.LoadScene(scene.ToString());
+            Host.Frame();
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after the given game time.</summary>
+        protected static void RunUntil(Func<bool> condition, float maxSeconds, string what)
+        {
+            float end = Time.time + maxSeconds;
+            while (!condition())
+            {
+                if (Time.time > end) throw new Xunit.Sdk.XunitException($"not within {maxSeconds}s: {what}");
+                Host.Frame();
+            }
+        }
+
+        protected static T Find<T>() where T : UnityEngine.Object
+        {
+            var all = UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None);
+            Assert.NotEmpty(all);
+            return all[0];
+        }
+
+        protected static void NoExceptions() => Assert.Empty(Host.Exceptions);
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+    }
+}
