@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using static SaveData;
-using UnityEngine.Serialization;
 using System.Collections.Generic;
-using UnityEngine.TextCore;
 using static Mono.SoundManager;
 using System.Linq;
 

@@ -183,15 +183,22 @@ namespace Player
             masterMenu.Set("building_pool_slot", NewPool("Pool_Slot_NotTower", Resources.Load<GameObject>("Prefabs/UI/Slot_NotTower"), masterMenu.transform));
 
             var clicker = Wire.New<UI.Clicker>("Clicker", ui);
-            var highlighter = UiObject("Highlighter_StopNextWave", clicker.transform).gameObject;
-            highlighter.AddComponent<Image>();
-            highlighter.AddComponent<CanvasGroup>();
-            clicker.Set("highlighter_StopNextWave", highlighter.AddComponent<UI.Highlighter>());
+            clicker.Set("highlighter_StopNextWave", Wire.New<UI.Highlighter>("Highlighter_StopNextWave", clicker.transform));
 
             var clickerTimeLine = Wire.New<UI.Clicker_TimeLine>("Clicker_TimeLine", ui);
             var bigSlots = new UI.Clicker_TimeLine_SlotBig[4];
             for (int i = 0; i < bigSlots.Length; i++)
+            {
                 bigSlots[i] = Wire.New<UI.Clicker_TimeLine_SlotBig>("SlotBig" + (i + 1), clickerTimeLine.transform);
+                var lvlSlots = new Clicker_TimeLine_SlotLvl[5];
+                for (int j = 0; j < lvlSlots.Length; j++)
+                {
+                    lvlSlots[j] = Wire.New<Clicker_TimeLine_SlotLvl>("SlotLvl" + (j + 1), bigSlots[i].transform);
+                    for (int sesong = 1; sesong <= 4; sesong++)
+                        lvlSlots[j].Set("BackgroundColor_Bestanden_sesong" + sesong, new Color(0.3f, 0.8f, 0.3f)).Set("BackgroundColor_NochNichtBestanden_sesong" + sesong, new Color(0.3f, 0.3f, 0.3f));
+                }
+                bigSlots[i].Set("lvlSlots", lvlSlots);
+            }
             clickerTimeLine.Set("bigSlots", bigSlots);
 
             Wire.New<UI.EnemyInfoPannel>("EnemyInfoPannel", ui).Set("prefabSlot", Resources.Load<GameObject>("Prefabs/UI/EnemyInfoSlot"));
@@ -225,18 +232,24 @@ namespace Player
                 settings.Set(field, switcher);
             }
 
+            var buildingInventar = Wire.New<UI.BuildingInventar>("BuildingInventar", ui);
+            buildingInventar.Set("pool_slot", NewPool("Pool_Slot_BuildingInventar", Resources.Load<GameObject>("Prefabs/UI/Slot_BuildingInventar"), buildingInventar.transform));
+
+            // The quest list has its own layout group (the fill would give it the tower energy one).
+            var quest = Wire.New<UI.Quest>("Quest", ui);
+            quest.Set("instObj_QuestSlot", Resources.Load<GameObject>("Prefabs/UI/QuestSlot").GetComponent<UI.QuestSlot>());
+            quest.Set("elasticLayoutGroup", UiObject("ElasticLayoutGroup", quest.transform).gameObject.AddComponent<ElasticLayoutGroup>());
+
             Wire.New<WinOrLoseAnimation>("WinOrLoseAnimation", ui)
                 .Set("col_Win", new Color(0.3f, 0.9f, 0.3f, 0.5f)).Set("col_Lose", new Color(0.9f, 0.2f, 0.2f, 0.5f)).Set("duration", 2f);
 
             // The rest of MainUI's panels: the fill wires their fields and MainUI's links to them.
             Wire.New<UI.Farm>("Farm", ui);
-            Wire.New<UI.BuildingInventar>("BuildingInventar", ui);
             Wire.New<UI.BuildingInfo>("BuildingInfo", ui);
             Wire.New<UI.BigCristall>("BigCristall", ui);
             Wire.New<UI.Chunk>("Chunk", ui);
             Wire.New<UI.EscMenu>("EscMenu", ui);
             Wire.New<UI.TutorialManager>("TutorialManager", ui);
-            Wire.New<UI.Quest>("Quest", ui);
             Wire.New<UI.YouLouseInfo>("YouLouseInfo", ui);
             Wire.New<UI.EnergiePopupTutorial>("EnergiePopupTutorial", ui);
             Wire.New<UI.EnergyBalken>("EnergyBalken", ui);
@@ -251,8 +264,10 @@ namespace Player
         private static Pool NewPool(string name, GameObject prefab, Transform parent = null)
         {
             var pool = Wire.New<Pool>(name, parent);
-            // TODO: wire prefab and parent once Pool.cs exists.
-            return pool;
+            // The objects in use go under their own (empty) parent, the given-back ones under the pool.
+            var inUse = new GameObject("InUse").transform;
+            inUse.SetParent(pool.transform);
+            return pool.Set("instObj", prefab).Set("parent", inUse);
         }
 
         private static RectTransform UiObject(string name, Transform parent)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Logic;
 using UI;
 using UnityEngine;
-using UnityEngine.Assertions;
 using static SaveData.Game;
 using static Logic.Balancing.CC.EnergyProduction.Solar;
 

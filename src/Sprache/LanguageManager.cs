@@ -7,7 +7,6 @@ using System.Runtime.InteropServices.ComTypes;
 using UnityEngine.UI;
 using Unity.Mathematics;
 using UnityEngine.Rendering;
-using UnityEngine.UIElements;
 
 namespace Sprache
 {

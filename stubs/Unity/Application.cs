@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public static FullScreenMode fullScreenMode
         {
-            get => s_Mode;
             set => s_Mode = value;
         }
 

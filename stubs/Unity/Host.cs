@@ -56,6 +56,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Screen.Reset();
+            EventSystems.EventSystem.current = null;
             lock (Log) Log.Clear();
             lock (Exceptions) Exceptions.Clear();
             QuitRequested = false;

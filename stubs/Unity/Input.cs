@@ -73,7 +73,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
     }
 
     // Unity's numbering for the keys the game reads.

@@ -4,7 +4,6 @@ using SO;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Logic.Towers
 {

@@ -3,7 +3,6 @@ using Mono;
 using SO;
 using System;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Logic.Towers
 {

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Transform transform => m_GameObject?.transform;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
 
         internal override bool IsAlive => !m_Destroyed && m_GameObject != null && !m_GameObject.m_Destroyed;
         internal override string NameCore { get => m_GameObject?.name; set { if (m_GameObject != null) m_GameObject.name = value; } }
@@ -38,14 +37,10 @@ namespace UnityEngine
         {
             if (routine != null) routine.Stop();
         }
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class ScriptableObject : Object
     {
         public ScriptableObject() { }
-
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType
+    internal enum LogType
     {
         Error = 0,
         Assert = 1,

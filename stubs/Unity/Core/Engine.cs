@@ -252,7 +252,7 @@ namespace UnityEngine
         {
             if (ReferenceEquals(original, null)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject root = original as GameObject ?? (original as Component)?.m_GameObject;
-            if (root == null) return (T)Serialization.CloneAsset(original);
+            if (root == null) return (T)SerializedFields.CloneAsset(original);
 
             var map = new Dictionary<Object, Object>();
             var pairs = new List<(Component from, Component to)>();
@@ -271,7 +271,7 @@ namespace UnityEngine
                     to.m_LocalPosition = from.position;
                     to.m_LocalRotation = from.rotation;
                 }
-                foreach ((Component source, Component target) in pairs) Serialization.CopyFields(source, target, map);
+                foreach ((Component source, Component target) in pairs) SerializedFields.CopyFields(source, target, map);
                 return (T)map[original];
             }
             finally

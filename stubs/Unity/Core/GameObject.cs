@@ -54,7 +54,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             if (componentType == typeof(Transform)) return m_Transform;
             if (componentType == typeof(RectTransform)) return MakeRectTransform();

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object, written for this project: not Unity's code.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,7 +7,6 @@ namespace UnityEngine
     public enum FindObjectsSortMode
     {
         None = 0,
-        InstanceID = 1,
     }
 
     public class Object
@@ -26,7 +24,7 @@ namespace UnityEngine
         // Unity's rule: a destroyed object (or a component of a destroyed GameObject) compares equal to null.
         internal virtual bool IsAlive => !m_Destroyed;
 
-        public int GetInstanceID() => m_InstanceId;
+        internal int GetInstanceID() => m_InstanceId;
 
         public override int GetHashCode() => m_InstanceId;
 
@@ -48,8 +46,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        public static implicit operator bool(Object exists) => !ReferenceEquals(exists, null) && exists.IsAlive;
-
         public static void Destroy(Object obj) => Engine.Destroy(obj, false);
 
         public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);
@@ -67,9 +63,7 @@ namespace UnityEngine
             else
                 found = Engine.SceneObjects.Where(g => g.IsAlive && g.activeInHierarchy)
                     .SelectMany(g => g.m_Components).Where(c => c.IsAlive).OfType<T>();
-            T[] result = found.ToArray();
-            if (sortMode == FindObjectsSortMode.InstanceID) Array.Sort(result, (a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
-            return result;
+            return found.ToArray();
         }
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get => m_LocalRotation.eulerAngles;
             set => m_LocalRotation = Quaternion.Euler(value);
         }
 

@@ -12,9 +12,5 @@ namespace UnityEngine
 
         public Vector2 size => new Vector2(width, height);
         public Vector2 min => new Vector2(x, y);
-        public Vector2 max => new Vector2(x + width, y + height);
-
-        public bool Contains(Vector2 point) =>
-            point.x >= min.x && point.x < max.x && point.y >= min.y && point.y < max.y;
     }
 }

@@ -31,16 +31,5 @@ namespace UnityEngine
             Vector3 ndc = projectionMatrix.MultiplyPoint(view);
             return new Vector3((ndc.x + 1f) * 0.5f * Screen.width, (ndc.y + 1f) * 0.5f * Screen.height, -view.z);
         }
-
-        // Ray from the near plane through the given pixel.
-        public Ray ScreenPointToRay(Vector3 pos)
-        {
-            float tan = (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-            float nx = pos.x / Screen.width * 2f - 1f;
-            float ny = pos.y / Screen.height * 2f - 1f;
-            Vector3 local = new Vector3(nx * tan * aspect, ny * tan, 1f);
-            Quaternion rotation = transform.rotation;
-            return new Ray(transform.position + rotation * (local * nearClipPlane), rotation * local);
-        }
     }
 }

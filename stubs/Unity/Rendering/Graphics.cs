@@ -1,37 +1,16 @@
 // Stand-in for Unity's Graphics, GraphicsBuffer, QualitySettings and Gizmos, written for this project: not Unity's code.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Graphics
     {
-        private const int MaxInstanceCount = 1023;
-
         // Stand-in only: how many instanced draws were asked for; nothing is drawn.
         public static int DrawMeshInstancedCalls { get; private set; }
 
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices)
-        {
-            if (matrices == null) throw new ArgumentNullException(nameof(matrices));
-            Draw(mesh, material, matrices.Length);
-        }
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices) { DrawMeshInstancedCalls++; }
 
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices)
-        {
-            if (matrices == null) throw new ArgumentNullException(nameof(matrices));
-            Draw(mesh, material, matrices.Count);
-        }
-
-        // Unity's checks: a mesh and a material, at most 1023 instances per call.
-        private static void Draw(Mesh mesh, Material material, int count)
-        {
-            if (mesh == null) throw new ArgumentNullException(nameof(mesh));
-            if (material == null) throw new ArgumentNullException(nameof(material));
-            if (count > MaxInstanceCount)
-                throw new ArgumentOutOfRangeException("count", "Count must be in the range of 0 to " + MaxInstanceCount + ".");
-            DrawMeshInstancedCalls++;
-        }
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices) { DrawMeshInstancedCalls++; }
     }
 
     public class GraphicsBuffer

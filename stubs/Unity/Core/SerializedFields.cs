@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal static class Serialization
+    internal static class SerializedFields
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private const int MaxDepth = 10;
@@ -35,7 +35,7 @@ namespace UnityEngine
 
         // Unity's rule: public or [SerializeField], not static/const/readonly/[NonSerialized], of a serializable type.
         internal static bool IsSerialized(FieldInfo field) =>
-            !field.IsStatic && !field.IsInitOnly && !field.IsLiteral && !field.IsNotSerialized
+            !field.IsStatic && !field.IsInitOnly && !field.IsLiteral && !field.IsDefined(typeof(NonSerializedAttribute), false)
             && (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
             && IsSerializableType(field.FieldType);
 
@@ -64,7 +64,7 @@ namespace UnityEngine
 
         // A [Serializable] class or struct of the game (by value).
         internal static bool IsSerializableClass(Type type) =>
-            (type.Attributes & TypeAttributes.Serializable) != 0 && !type.IsAbstract && !type.IsInterface && !type.IsPrimitive && !type.IsEnum
+            type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && !type.IsInterface && !type.IsPrimitive && !type.IsEnum
             && !IsEngineType(type) && !typeof(Delegate).IsAssignableFrom(type) && !type.IsGenericTypeDefinition
             && type.Namespace?.StartsWith("System") != true && (type.IsValueType || type.GetConstructor(AnyInstance & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null);
 
