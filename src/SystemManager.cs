@@ -132,7 +132,7 @@ public static class SystemManager
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized)
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
 
                     JsonProperty property = CreateProperty(field, memberSerialization);

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Player;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,6 +39,7 @@ namespace Game.Tests
         public virtual void Dispose()
         {
             Host.Reset();
+            Player.Scenes.Register();
             try { Directory.Delete(saveFolder, true); } catch (IOException) { }
         }
 
@@ -56,6 +58,20 @@ namespace Game.Tests
                 if (Time.time > end) throw new Xunit.Sdk.XunitException($"not within {maxSeconds}s: {what}");
                 Host.Frame();
             }
+        }
+
+        /// <summary>RunUntil for waits on the server: gives the web requests real time between frames.</summary>
+        protected static void RunOnline(Func<bool> condition, float maxSeconds, string what)
+        {
+            RunUntil(() => { System.Threading.Thread.Sleep(2); return condition(); }, maxSeconds, what);
+        }
+
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Host.Frame();
+            Input.SetKey(key, false);
+            Host.Frame();
         }
 
         protected static T Find<T>() where T : UnityEngine.Object

@@ -18,6 +18,7 @@ namespace UnityEngine
             public GameObject Root;   // the prefab being loaded; null for a scene
             public readonly List<MonoBehaviour> Instances = new List<MonoBehaviour>();
             public readonly Queue<(Component, int)> Queue = new Queue<(Component, int)>();
+            public readonly HashSet<Object> Used = new HashSet<Object>();   // what the component being filled already holds
         }
 
         // After a scene's builder: every component of the scene.
@@ -58,7 +59,15 @@ namespace UnityEngine
             while (context.Queue.Count > 0)
             {
                 (Component component, int depth) = context.Queue.Dequeue();
-                if (component.IsAlive) FillFields(context, component, component, depth);
+                if (!component.IsAlive) continue;
+                context.Used.Clear();
+                foreach (FieldInfo field in SerializedFields.AllFields(component.GetType()))
+                {
+                    object value = field.GetValue(component);
+                    if (value is Object held) context.Used.Add(held);
+                    else if (value is IList items && SerializedFields.ElementType(field.FieldType) != null) context.Used.UnionWith(items.OfType<Object>());
+                }
+                FillFields(context, component, component, depth);
             }
         }
 
@@ -138,11 +147,16 @@ namespace UnityEngine
         }
 
         // The scene's (or prefab's) one instance of a game MonoBehaviour; made (and filled) if there is none.
+        // A component with several fields of one type (UIP_Toggle x5, Pool x4) gets a different instance in each.
         private static Object GameInstance(Context context, Type type, Component owner, int depth)
         {
-            MonoBehaviour found = context.Instances.FirstOrDefault(b => b.IsAlive && b.GetType() == type)
-                ?? context.Instances.FirstOrDefault(b => b.IsAlive && type.IsInstanceOfType(b));
-            if (found != null) return found;
+            MonoBehaviour found = context.Instances.FirstOrDefault(b => b.IsAlive && b.GetType() == type && !context.Used.Contains(b))
+                ?? context.Instances.FirstOrDefault(b => b.IsAlive && type.IsInstanceOfType(b) && !context.Used.Contains(b));
+            if (found != null)
+            {
+                context.Used.Add(found);
+                return found;
+            }
             if (type.IsAbstract || type.ContainsGenericParameters || depth >= MaxDepth) return null;
 
             bool rect = owner.m_GameObject.m_Transform is RectTransform;
@@ -151,6 +165,7 @@ namespace UnityEngine
             else gameObject = NewChild(type.Name, owner, rect);
             Component made = gameObject.AddComponent(type);
             Add(context, gameObject, depth + 1);
+            context.Used.Add(made);
             return made;
         }
 
