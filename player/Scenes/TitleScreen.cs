@@ -69,7 +69,6 @@ namespace Player
             var animation = Wire.New<TitelScreenAnimation>("TitelScreenAnimation")
                 .Set("mainColorBackground", new Color(0.09f, 0.1f, 0.14f, 1));
             var logoStartPos = NewRect("LogoStartPos", animation.transform);
-            logoStartPos.anchoredPosition = new Vector2(0, 0);
             var logoEndPos = NewRect("LogoEndPos", animation.transform);
             logoEndPos.anchoredPosition = new Vector2(0, 350);
             logoEndPos.sizeDelta = new Vector2(600, 200);

@@ -1,8 +1,11 @@
 // Stand-in for the game's web server: serves what API_Manager's callers ask for, on 127.0.0.1 only.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 
 namespace GameServer
@@ -11,6 +14,15 @@ namespace GameServer
     {
         private readonly HttpListener listener = new HttpListener();
         private int demoCounter;
+        private readonly List<Entry> scores = new List<Entry>();
+        private readonly Dictionary<string, string> playerNames = new Dictionary<string, string>();
+
+        private class Entry
+        {
+            public string pcGUID, runGUID;
+            public long scoreInMs;
+            public DateTime uploadTime;
+        }
 
         public int Port { get; }
         public int DemoCounter => demoCounter;
@@ -50,11 +62,51 @@ namespace GameServer
                 case "PHP/demo/increment_demo_counter.php":
                     Reply(context, 200, Interlocked.Increment(ref demoCounter).ToString());
                     break;
+                case "PHP/highscore/upload_highscore.php":
+                    Upload(JsonDocument.Parse(body).RootElement);
+                    Reply(context, 200, "ok");
+                    break;
+                case "PHP/highscore/get_highscores.php":
+                    Reply(context, 200, Highscores(JsonDocument.Parse(body).RootElement.GetProperty("pcGUID").GetString()));
+                    break;
                 // The key file is the licence check: this stand-in never has it.
                 case "keyDemo.txt":
                 default:
                     Reply(context, 404, "not found");
                     break;
+            }
+        }
+
+        /// <summary>One entry per player and run; a run uploaded again keeps its faster time.</summary>
+        private void Upload(JsonElement json)
+        {
+            string pcGUID = json.GetProperty("pcGUID").GetString();
+            string runGUID = json.GetProperty("runGUID").GetString();
+            long ms = json.GetProperty("scoreInMs").GetInt64();
+            lock (scores)
+            {
+                if (!playerNames.ContainsKey(pcGUID)) playerNames[pcGUID] = "Player " + (playerNames.Count + 1);
+                Entry entry = scores.FirstOrDefault(e => e.pcGUID == pcGUID && e.runGUID == runGUID);
+                if (entry == null) scores.Add(new Entry { pcGUID = pcGUID, runGUID = runGUID, scoreInMs = ms, uploadTime = DateTime.UtcNow });
+                else if (ms < entry.scoreInMs) { entry.scoreInMs = ms; entry.uploadTime = DateTime.UtcNow; }
+            }
+        }
+
+        /// <summary>All entries ranked by time (globalRank is 0-based); the asking player's own, best first.</summary>
+        private string Highscores(string pcGUID)
+        {
+            lock (scores)
+            {
+                var ranked = scores.OrderBy(e => e.scoreInMs).ThenBy(e => e.uploadTime).ToList();
+                var all = ranked.Select((e, rank) => new Dictionary<string, object>
+                {
+                    ["globalRank"] = rank,
+                    ["playerName"] = playerNames[e.pcGUID],
+                    ["uploadTime"] = e.uploadTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                    ["scoreInMs"] = e.scoreInMs,
+                }).ToList();
+                var mine = all.Where((s, rank) => ranked[rank].pcGUID == pcGUID).ToList();
+                return JsonSerializer.Serialize(new Dictionary<string, object> { ["topScores_my"] = mine, ["topScores_everyOne"] = all });
             }
         }
 

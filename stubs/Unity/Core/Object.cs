@@ -15,7 +15,7 @@ namespace UnityEngine
 
         private string m_Name = "";
         internal bool m_Destroyed;
-        private readonly int m_InstanceId = --s_NextId;
+        private readonly int m_InstanceId = System.Threading.Interlocked.Decrement(ref s_NextId);
 
         public string name { get => NameCore; set => NameCore = value; }
 
@@ -23,8 +23,6 @@ namespace UnityEngine
 
         // Unity's rule: a destroyed object (or a component of a destroyed GameObject) compares equal to null.
         internal virtual bool IsAlive => !m_Destroyed;
-
-        internal int GetInstanceID() => m_InstanceId;
 
         public override int GetHashCode() => m_InstanceId;
 
@@ -38,9 +36,8 @@ namespace UnityEngine
 
         public static bool operator ==(Object x, Object y)
         {
-            bool xNull = ReferenceEquals(x, null) || !x.IsAlive;
-            bool yNull = ReferenceEquals(y, null) || !y.IsAlive;
-            if (xNull || yNull) return xNull && yNull;
+            if (ReferenceEquals(y, null)) return ReferenceEquals(x, null) || !x.IsAlive;
+            if (ReferenceEquals(x, null)) return !y.IsAlive;
             return ReferenceEquals(x, y);
         }
 

@@ -86,6 +86,7 @@ namespace UnityEngine
             for (Transform t = parent; t != null; t = t.m_Parent)
                 if (t == this) return;
             bool wasActive = m_GameObject.activeInHierarchy;
+            Vector2? anchored = (this as RectTransform)?.anchoredPosition;
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
@@ -100,6 +101,11 @@ namespace UnityEngine
                 rotation = worldRotation;
                 Vector3 parentScale = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
                 m_LocalScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
+            }
+            else if (anchored.HasValue)
+            {
+                // A RectTransform keeps its anchoredPosition, as Unity keeps the serialized one.
+                ((RectTransform)this).anchoredPosition = anchored.Value;
             }
             Engine.OnActiveChanged(m_GameObject, wasActive);
         }
