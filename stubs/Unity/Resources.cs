@@ -20,7 +20,15 @@ namespace UnityEngine
             if (file == null) return null;
             if (!s_Cache.TryGetValue(path, out Object asset))
             {
-                asset = ResourceReader.Read(path, file, loaded => s_Cache[path] = loaded);
+                try
+                {
+                    asset = ResourceReader.Read(path, file, loaded => s_Cache[path] = loaded);
+                }
+                catch
+                {
+                    s_Cache.Remove(path);
+                    throw;
+                }
                 s_Cache[path] = asset;
             }
             // A prefab answers for its root's components too, as Unity's Load<SomeComponent> does.

@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 
-        internal override bool IsAlive => !m_Destroyed && m_GameObject != null && !m_GameObject.m_Destroyed;
+        internal override bool IsAlive => !m_Destroyed && !ReferenceEquals(m_GameObject, null) && !m_GameObject.m_Destroyed;
         internal override string NameCore { get => m_GameObject?.name; set { if (m_GameObject != null) m_GameObject.name = value; } }
     }
 

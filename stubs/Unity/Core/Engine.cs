@@ -403,7 +403,10 @@ namespace UnityEngine
                 Coroutine coroutine = running[i];
                 if (coroutine.m_Done) continue;
                 if (!coroutine.m_Owner.IsAlive || !coroutine.m_Owner.m_GameObject.activeInHierarchy) { coroutine.m_Done = true; continue; }
-                if (Ready(coroutine)) Step(coroutine);
+                bool ready;
+                try { ready = Ready(coroutine); }
+                catch (Exception e) { coroutine.m_Done = true; Report(e); continue; }
+                if (ready) Step(coroutine);
             }
             running.RemoveAll(c => c.m_Done);
         }

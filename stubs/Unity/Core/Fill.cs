@@ -1,5 +1,4 @@
-// Stand-in only (not part of Unity): gives the serialized references that the editor's scene and prefab
-// files would have held a blank object of their type.
+// Stand-in only (not part of Unity): blank objects for the serialized references that scene and prefab files would have held.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,8 +3,14 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        // The scene's EventSystem: set when it awakes.
-        public static EventSystem current { get; set; }
+        private static EventSystem s_Current;
+
+        // The scene's EventSystem: set when it awakes; null once it is destroyed.
+        public static EventSystem current
+        {
+            get => s_Current == null ? null : s_Current;
+            set => s_Current = value;
+        }
 
         private void Awake()
         {

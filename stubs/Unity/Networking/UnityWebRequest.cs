@@ -43,46 +43,44 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var message = new HttpRequestMessage(new HttpMethod(m_Method), m_Url);
-            if (uploadHandler != null)
-            {
-                message.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
-                message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-            }
-            foreach (KeyValuePair<string, string> header in m_Headers)
-            {
-                if (message.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-                {
-                    message.Content.Headers.Remove(header.Key);
-                    message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                }
-                else
-                {
-                    message.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                }
-            }
-            m_Task = Send(message);
+            m_Task = Send(m_Method, m_Url, uploadHandler?.data, uploadHandler?.contentType, new Dictionary<string, string>(m_Headers));
             return new UnityWebRequestAsyncOperation(this);
         }
 
-        private static async Task<(long, byte[], string)> Send(HttpRequestMessage message)
+        // A failure to reach the server (also a malformed URL) ends as ConnectionError, as in Unity.
+        private static async Task<(long, byte[], string)> Send(string method, string url, byte[] upload, string contentType, Dictionary<string, string> headers)
         {
             try
             {
-                using (message)
-                using (HttpResponseMessage response = await s_Client.SendAsync(message).ConfigureAwait(false))
+                using (var message = new HttpRequestMessage(new HttpMethod(method), url))
                 {
-                    byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    return ((long)response.StatusCode, body, null);
+                    if (upload != null)
+                    {
+                        message.Content = new ByteArrayContent(upload);
+                        message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+                    }
+                    foreach (KeyValuePair<string, string> header in headers)
+                    {
+                        if (message.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                        {
+                            message.Content.Headers.Remove(header.Key);
+                            message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
+                        else
+                        {
+                            message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
+                    }
+                    using (HttpResponseMessage response = await s_Client.SendAsync(message).ConfigureAwait(false))
+                    {
+                        byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                        return ((long)response.StatusCode, body, null);
+                    }
                 }
             }
-            catch (HttpRequestException e)
+            catch (Exception e)
             {
                 return (0, null, "Cannot connect to destination host: " + e.Message);
-            }
-            catch (TaskCanceledException)
-            {
-                return (0, null, "Request timeout");
             }
         }
 
@@ -141,12 +139,12 @@ namespace UnityEngine.Networking
 
     public class UploadHandler
     {
-        internal byte[] data;
+        internal byte[] data = new byte[0];
         internal string contentType = "application/octet-stream";
     }
 
     public sealed class UploadHandlerRaw : UploadHandler
     {
-        public UploadHandlerRaw(byte[] data) { this.data = data; }
+        public UploadHandlerRaw(byte[] data) { this.data = data ?? new byte[0]; }
     }
 }

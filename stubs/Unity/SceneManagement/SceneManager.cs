@@ -44,16 +44,20 @@ namespace UnityEngine.SceneManagement
             try
             {
                 Host.Scenes[name]();
+            }
+            catch (Exception e)
+            {
+                Engine.Report(e);
+            }
+            try
+            {
                 Fill.Scene();
             }
             catch (Exception e)
             {
                 Engine.Report(e);
             }
-            finally
-            {
-                Engine.ReleaseAwake();
-            }
+            Engine.ReleaseAwake();
         }
 
         internal static void Reset()
