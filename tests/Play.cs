@@ -31,6 +31,7 @@ namespace Game.Tests
         protected Play()
         {
             Host.Reset();
+            Host.FrameStep = 1f / 50f;
             saveFolder = Path.Combine(Path.GetTempPath(), "td-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(saveFolder);
             Host.PersistentDataPath = saveFolder;
@@ -47,6 +48,15 @@ namespace Game.Tests
         {
             SceneManager.LoadScene(scene.ToString());
             Host.Frame();
+        }
+
+        /// <summary>Loads the game scene with that save name (new game, or the save of that name) and runs its Start.</summary>
+        protected static Logic.TowerDefence StartGame(string saveName)
+        {
+            DataCarrier.saveName = saveName;
+            Load(SceneSwitcher.SceneTyp.SampleScene);
+            Host.Frame();
+            return (Logic.TowerDefence)Find<Master>().Get("gameManager").Get("game").Get("towerDefence");
         }
 
         /// <summary>Runs frames until the condition holds; fails after the given game time.</summary>

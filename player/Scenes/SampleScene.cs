@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering.PostProcessing;
-using UnityEngine.UI;
 using static Mono.SoundManager;
 
 namespace Player
@@ -18,7 +17,7 @@ namespace Player
             // Where CamControler puts it on its first frame: look-at (5, 0, 5), height 32, 10 units back.
             var cam = Wire.New<Camera>("Main Camera");
             cam.transform.position = new Vector3(5, 32, -5);
-            cam.transform.eulerAngles = new Vector3(72.6f, 0, 0);
+            cam.transform.eulerAngles = new Vector3(72.65f, 0, 0);
 
             Wire.New<EventSystem>("EventSystem");
             Wire.New<Tweany>("Tweany");
@@ -151,7 +150,7 @@ namespace Player
             var canvas = Wire.New<Canvas>("Canvas");
             Transform ui = canvas.transform;
 
-            var mainUI = Wire.New<UI.MainUI>("MainUI", ui);
+            Wire.New<UI.MainUI>("MainUI", ui);
 
             // Three 3D energy buildings whose materials are tinted on hover and selection.
             Energy_Hovered_Handler EnergyBuilding(string name, Vector3 position)
@@ -263,11 +262,8 @@ namespace Player
 
         private static Pool NewPool(string name, GameObject prefab, Transform parent = null)
         {
-            var pool = Wire.New<Pool>(name, parent);
-            // The objects in use go under their own (empty) parent, the given-back ones under the pool.
-            var inUse = new GameObject("InUse").transform;
-            inUse.SetParent(pool.transform);
-            return pool.Set("instObj", prefab).Set("parent", inUse);
+            // Its Parent (for the objects in use) is the blank child the fill gives it.
+            return Wire.New<Pool>(name, parent).Set("instObj", prefab);
         }
 
         private static RectTransform UiObject(string name, Transform parent)
