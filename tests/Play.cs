@@ -37,8 +37,22 @@ namespace Game.Tests
             Host.PersistentDataPath = saveFolder;
         }
 
+        /// <summary>Stops the server stand-in for this test; Dispose starts it again on the same port.</summary>
+        protected static void ServerDown()
+        {
+            server.Dispose();
+            serverDown = true;
+        }
+
+        private static bool serverDown;
+
         public virtual void Dispose()
         {
+            if (serverDown)
+            {
+                server = new GameServer.Server(server.Port);
+                serverDown = false;
+            }
             Host.Reset();
             Player.Scenes.Register();
             try { Directory.Delete(saveFolder, true); } catch (IOException) { }
