@@ -51,7 +51,8 @@ namespace Game.Tests
                 return SceneManager.GetActiveScene().name == "TitleScreen";
             }, 5, "the switch to the target");
             Assert.Equal(1f, lastFill, 3);
-            Assert.InRange(Time.time - start, 3.56f, 3.91f + 0.1f);
+            // Each of the 15 waits ends on a frame, so up to a frame later each.
+            Assert.InRange(Time.time - start, 3.56f, 3.91f + 16 * Host.FrameStep);
             Assert.Equal(SceneSwitcher.SceneTyp.TitleScreen, SceneSwitcher.current);
             NoExceptions();
         }

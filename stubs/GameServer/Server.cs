@@ -102,7 +102,7 @@ namespace GameServer
                 {
                     ["globalRank"] = rank,
                     ["playerName"] = playerNames[e.pcGUID],
-                    ["uploadTime"] = e.uploadTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                    ["uploadTime"] = e.uploadTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
                     ["scoreInMs"] = e.scoreInMs,
                 }).ToList();
                 var mine = all.Where((s, rank) => ranked[rank].pcGUID == pcGUID).ToList();
