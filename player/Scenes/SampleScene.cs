@@ -180,6 +180,7 @@ namespace Player
             }
             masterMenu.Set("tower_pool_slot", NewPool("Pool_Slot_Tower", Resources.Load<GameObject>("Prefabs/UI/Slot_Tower"), masterMenu.transform));
             masterMenu.Set("building_pool_slot", NewPool("Pool_Slot_NotTower", Resources.Load<GameObject>("Prefabs/UI/Slot_NotTower"), masterMenu.transform));
+            Wire.New<UI.Statistics>("Statistics", masterMenu.transform);   // the Statistics tab's plot
 
             var clicker = Wire.New<UI.Clicker>("Clicker", ui);
             clicker.Set("highlighter_StopNextWave", Wire.New<UI.Highlighter>("Highlighter_StopNextWave", clicker.transform));
