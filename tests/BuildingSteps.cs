@@ -30,6 +30,15 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        /// <summary>Starts the next wave and waits for its flow field, which the game computes in a background task:
+        /// frames here take no real time, so without the wait the first enemies find no field yet.</summary>
+        public static void StartWave(Logic.TowerDefence td)
+        {
+            td.mainUi.Clicker.BTN_StartNextWave();
+            Host.Frame();
+            ((System.Threading.Tasks.Task)td.flowFieldManager.Get("currentTask"))?.Wait();
+        }
+
         /// <summary>The ground point in the middle of the screen (the camera's look-at point).</summary>
         public static Vector3 LookAt(Camera cam)
         {

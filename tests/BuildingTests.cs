@@ -325,7 +325,7 @@ namespace Game.Tests
             // Level 3 wave 1 brings the first armoured Krabbler; hits on it are wasted.
             td.waveManager.Set("<Level>k__BackingField", 3);
             sniper.AddEnergy(sniper.MaxEnergy);
-            td.mainUi.Clicker.BTN_StartNextWave();
+            StartWave(td);
             var enemies = td.enemyManager;
             int Target() => (int)sniper.Get("targetEnemyIdx");
             RunUntil(() => Target() != -1 && enemies.enemys[Target()].IsMetallic, 120, "the Sniper aiming at the armoured one");
