@@ -82,17 +82,6 @@ namespace Game.Tests
             Host.Frame();
         }
 
-        /// <summary>
-        /// Starts the next wave and gives its flow field's background task the real time that a frame
-        /// of the real game gives it (the stand-in's frames take next to none), before the enemies move.
-        /// </summary>
-        private void StartWave()
-        {
-            Ui.Clicker.BTN_StartNextWave();
-            Host.Frame();
-            ((System.Threading.Tasks.Task)td.flowFieldManager.Get("currentTask")).Wait();
-        }
-
         private static string Text(object panel, string field) => ((TMP_Text)panel.Get(field)).text;
         private static bool Active(object owner, string field) => ((GameObject)owner.Get(field)).activeSelf;
 
@@ -462,7 +451,7 @@ namespace Game.Tests
             Place(sniper, 12, 1);
             RunUntil(() => sniper.HasFullEnergy, 20, "the sniper charged");
             var slots = (EnemyInfoSlot[])Ui.EnemyInfoPannel.Get("slots");
-            StartWave();                                   // level 1 wave 1: four Krabbler
+            BuildingSteps.StartWave(td);                   // level 1 wave 1: four Krabbler
             Assert.Equal(new[] { "4", "", "" }, slots.Select(slot => Text(slot, "txt_enemyAliveCount")));
             Assert.NotEqual("???", Text(slots[1], "txt_hp"));
             Assert.Equal("???", Text(slots[2], "txt_hp"));   // the Brocken comes in level 2
@@ -486,7 +475,7 @@ namespace Game.Tests
             RunUntil(() => sniper.HasFullEnergy, 20, "the sniper charged");
             Host.Frame();
             Assert.False(slots[sniper].gameObject.activeSelf);
-            StartWave();
+            BuildingSteps.StartWave(td);
             RunUntil(() => !sniper.HasFullEnergy, 30, "shots spend energy");
             Host.Frames(2);
             Assert.True(slots[sniper].gameObject.activeSelf);

@@ -84,7 +84,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>RunUntil for waits on the server: gives the web requests real time between frames.</summary>
+        /// <summary>RunUntil that gives background work (the server, the flow field task) real time between frames.</summary>
         protected static void RunOnline(Func<bool> condition, float maxSeconds, string what)
         {
             RunUntil(() => { System.Threading.Thread.Sleep(2); return condition(); }, maxSeconds, what);
