@@ -328,7 +328,7 @@ namespace Game.Tests
             StartWave(td);
             var enemies = td.enemyManager;
             int Target() => (int)sniper.Get("targetEnemyIdx");
-            RunUntil(() => Target() != -1 && enemies.enemys[Target()].IsMetallic, 120, "the Sniper aiming at the armoured one");
+            RunOnline(() => Target() != -1 && enemies.enemys[Target()].IsMetallic, 120, "the Sniper aiming at the armoured one");
             int armoured = Target();
             long kills = sniper.KillCounter;
             double energy = sniper.CurrentEnergy;

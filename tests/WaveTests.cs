@@ -165,12 +165,12 @@ namespace Game.Tests
             Clicker.BTN_GiveUp();
             RunOnline(() => Idle && td.flowFieldManager.flowFieldIdx > 0, 60, "the first flow field");
             Host.FrameStep = 0.05f;
-            Clicker.BTN_StartNextWave();
-            RunUntil(() => nexus.HP < nexus.MaxHP, 30, "the first hit on the Nexus");
+            BuildingSteps.StartWave(td);
+            RunOnline(() => nexus.HP < nexus.MaxHP, 30, "the first hit on the Nexus");
             Assert.True(Playing("BuildingTakeDemage"));
 
             uint fields = td.flowFieldManager.flowFieldIdx;
-            RunUntil(() => !nexus.IsAlive, 60, "the Nexus destroyed");
+            RunOnline(() => !nexus.IsAlive, 60, "the Nexus destroyed");
             Assert.All(Enemies, e => Assert.True(e.position.x > 9 && e.position.x < 14 && e.position.y < 4, $"enemy at {e.position}"));
             Assert.Null(grid.ActivGrid.GetObjAt(11, 1));
             Assert.Same(nexus, grid.CompleteGrid.GetObjAt(11, 1));
@@ -191,8 +191,8 @@ namespace Game.Tests
             setup?.Invoke(tower);
             if (fill) tower.AddEnergy(tower.FreeEnergySpace);
             Waves.SetLvlAndWave(level, 1);
-            // Where the enemies go depends on the stones and on when the flow field arrives: a lost wave is started again.
-            RunUntil(() => { if (Idle) Clicker.BTN_StartNextWave(); return until(tower); }, 300, name + " in action");
+            // Where the enemies go depends on the stones: a lost wave is started again (each after its flow field).
+            RunOnline(() => { if (Idle) BuildingSteps.StartWave(td); return until(tower); }, 300, name + " in action");
             return tower;
         }
 
