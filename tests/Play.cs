@@ -23,6 +23,9 @@ namespace Game.Tests
 
         static Play()
         {
+            // The game's background work (flow field task, Parallel.For) must not wait behind the tests' blocking waits
+            // on a two-core machine's small thread pool.
+            System.Threading.ThreadPool.SetMinThreads(16, 16);
             server = new GameServer.Server(FreePort());
             Environment.SetEnvironmentVariable("GAME_API_URL", $"http://127.0.0.1:{server.Port}/");
             Player.Scenes.Register();

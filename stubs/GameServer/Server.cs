@@ -43,7 +43,12 @@ namespace GameServer
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
                 try { Answer(context); }
-                catch (Exception e) { Reply(context, 500, e.Message); }
+                catch (Exception e)
+                {
+                    // The answer may have gone out already, or the client may be gone: then nothing more is sent.
+                    try { Reply(context, 500, e.Message); }
+                    catch (Exception) { }
+                }
             }
         }
 
