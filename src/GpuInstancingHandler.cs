@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Draws all matrices with submesh 0 of the prefab's shared mesh and material in one instanced call
-/// per Render, so Render has to run every frame.
+/// Draws all matrices with submesh 0 of the prefab's shared mesh and material in instanced calls of
+/// at most 1023 each per Render, so Render has to run every frame.
 /// </summary>
 public class GpuInstancingHandler
 {
@@ -28,6 +28,7 @@ public class GpuInstancingHandler
     {
         if (mats == null || mats.Length == 0) return;
 
-        Graphics.DrawMeshInstanced(mesh,0,material,mats);
+        for (int i = 0; i < mats.Length; i += 1023)
+            Graphics.DrawMeshInstanced(mesh,0,material,mats[i..Mathf.Min(i + 1023, mats.Length)]);
     }
 }

@@ -5,12 +5,21 @@ namespace UnityEngine
 {
     public static class Graphics
     {
-        // Stand-in only: how many instanced draws were asked for; nothing is drawn.
+        // Stand-in only: how many instanced draws and instances were asked for; nothing is drawn.
         public static int DrawMeshInstancedCalls { get; private set; }
+        public static long DrawnInstances { get; private set; }
 
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices) { DrawMeshInstancedCalls++; }
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices) => Draw(matrices.Length);
 
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices) { DrawMeshInstancedCalls++; }
+        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, List<Matrix4x4> matrices) => Draw(matrices.Count);
+
+        // As the engine, one call draws at most 1023 instances.
+        private static void Draw(int count)
+        {
+            if (count > 1023) throw new System.ArgumentOutOfRangeException(nameof(count), "Count must be in the range of 0 to 1023.");
+            DrawMeshInstancedCalls++;
+            DrawnInstances += count;
+        }
     }
 
     public class GraphicsBuffer
