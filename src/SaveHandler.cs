@@ -111,7 +111,7 @@ public class SaveHandler
                 return;
             }
 
-            SaveMain<T>(fileName, saveData, 0, dataIndex + 1);
+            SaveMain<T>(fileName, saveData, attempt, dataIndex + 1);
             return;
         }
 

@@ -255,6 +255,12 @@ namespace Game.Tests
             Assert.True(SystemManager.Load("SaveData/Game/Kaputt/2.prismatic", out object copy2));
             Assert.Equal(12, ((SaveData.Game)copy2).Metal);
             NoExceptions();
+
+            // Copy 2 cannot be written (a folder stands in its place): after three attempts the save gives up.
+            File.Delete(SaveFile("Kaputt", 2));
+            Directory.CreateDirectory(SaveFile("Kaputt", 2));
+            Press(KeyCode.Escape);
+            Assert.Throws<System.InvalidOperationException>(() => td.mainUi.EscMenu.BTN_Save());
         }
     }
 }
