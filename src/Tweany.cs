@@ -28,13 +28,14 @@ public class Tweany : MonoBehaviour
     {
         // Iterate over a copy, because a tweener removes itself from the set when it finishes, and
         // its done-callback may add or remove tweeners; changing a HashSet during foreach throws.
+        // One that a callback stopped or killed meanwhile is skipped.
         foreach (TweanerFloat teFl in currentTweaners_Float.ToList())
         {
-            teFl.Update();
+            if (currentTweaners_Float.Contains(teFl)) teFl.Update();
         }
         foreach (TweanerBase te in currentTweaners_G.ToList())
         {
-            te.Update();
+            if (currentTweaners_G.Contains(te)) te.Update();
         }
     }
 
