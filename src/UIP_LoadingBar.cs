@@ -61,16 +61,17 @@ public class UIP_LoadingBar : MonoBehaviour
 		UpdateBars();
 
 		tempTimer += Time.deltaTime;
-		// Picks a new random target roughly once per second.
+		// Until a caller sets a target, picks a new random one roughly once per second.
 		if (tempTimer > 1)
 		{
 			tempTimer = 0;
-			SetTarget(UnityEngine.Random.value);
+			target = UnityEngine.Random.value;
 		}
 	}
 
 	public void SetTarget(float pro)
 	{
+		tempTimer = float.NegativeInfinity;
 		target = pro;
 		UpdateBars();
 	}
