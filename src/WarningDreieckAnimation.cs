@@ -19,7 +19,7 @@ public class WarningDreieckAnimation : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        startPostion = transform.position;
+        startPostion = transform.localPosition;
         pro = 0;
     }
 
