@@ -61,14 +61,16 @@ public class API_Manager : MonoBehaviour
         {
             if (dataToOverwrite != null)
             {
-                JsonUtility.FromJsonOverwrite(request.downloadHandler.text, dataToOverwrite);
-                callback?.Invoke(dataToOverwrite, true);
+                try { JsonUtility.FromJsonOverwrite(request.downloadHandler.text, dataToOverwrite); }
+                catch (ArgumentException) { dataToOverwrite = null; }
+                callback?.Invoke(dataToOverwrite, dataToOverwrite != null);
             }
             else
             {
-                O output = JsonUtility.FromJson<O>(request.downloadHandler.text);
-                // JsonUtility returns null or an empty object instead of throwing on bad text;
-                // this branch covers the null case.
+                O output = null;
+                // JsonUtility throws on text that is not JSON and gives null for empty text; both
+                // end here.
+                try { output = JsonUtility.FromJson<O>(request.downloadHandler.text); } catch (ArgumentException) { }
                 if (output == null)
                 {
                     Debug.LogError("Fehler beim JSON erstellen mit dem Text:\n" + request.downloadHandler.text);
@@ -243,7 +245,7 @@ public class API_Manager : MonoBehaviour
     {
         string url = Path.Combine(WEB_ADRESS, path);
         byte[] jsonBinary = ConvertJsonToBinary(dataToSend);
-        var request = new UnityWebRequest(url, HttpMethod.HEAD.ToString())
+        var request = new UnityWebRequest(url, HttpMethod.POST.ToString())
         {
             uploadHandler = new UploadHandlerRaw(jsonBinary),
             downloadHandler = new DownloadHandlerBuffer()
