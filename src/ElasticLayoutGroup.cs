@@ -198,6 +198,7 @@ public class ElasticLayoutGroup : MonoBehaviour
 		if (froceOldPosition)
 		{
 			// Erstelle einen temporären Container mit der gleichen Größe und Position
+			int siblingIndex = rectTransform.GetSiblingIndex();
 			GameObject tempParent = new GameObject("TempParent");
 			RectTransform tempRect = tempParent.AddComponent<RectTransform>();
 			tempRect.SetParent(rectTransform.parent);
@@ -217,6 +218,7 @@ public class ElasticLayoutGroup : MonoBehaviour
 			rectTransform.pivot = targetAnchor;
 
 			rectTransform.SetParent(tempRect.parent);
+			rectTransform.SetSiblingIndex(siblingIndex);
 			// Zerstöre den temporären Container wieder
 			DestroyImmediate(tempParent);
 		}
@@ -283,8 +285,8 @@ public class ElasticLayoutGroup : MonoBehaviour
 		}
 
 		// Removes the trailing gap after the last child; with spacing 10 and two 50-unit children
-		// the length is 110.
-		if (Childs.Length != 0) minPosition -= spacing;
+		// the length is 110. With no child laid out there is no gap.
+		if (minPosition != 0) minPosition -= spacing;
 
 
 		Vector2 currentSize = myRecttransform.sizeDelta;

@@ -361,6 +361,8 @@ namespace Game.Tests
             var quests = td.questManager;
             var bm = td.buildingManager;
             var sniperSo = (SO.Building)td.prefabManager.GetPlacedObject("SNIPER");
+            // Setting up its anchors keeps the quest list where the scene put it among its siblings.
+            Assert.Equal(0, ((ElasticLayoutGroup)Ui.Quest.Get("elasticLayoutGroup")).transform.GetSiblingIndex());
             Assert.Equal(new[] { Q.UnlockFirstTower }, Shown());
             Assert.True(bm.TryUnlockBuilding(sniperSo));
             Assert.Equal(new[] { Q.BuyFirstTower }, Shown());
