@@ -172,6 +172,7 @@ public class Clicker_TimeLine_SlotLvl :MonoBehaviour
 
         // Clears the crystal state so a reused slot does not keep the previous level's icon.
         istDasEinKristallLvl = false;
+        isKristallVisable = false;
         obj_hoverKristallPannel.SetActive(false);
         img_Kristall.gameObject.SetActive(false);
         img_Kristall.sprite = null;
