@@ -100,12 +100,12 @@ public class CSV_Reader
             
             if(typeof(T) == typeof(float) || typeof(T) == typeof(double) || typeof(T) == typeof(decimal))
             {
-                // Decimal points become commas before parsing, so "1.5" parses as 1.5 only under a
-                // culture whose decimal separator is a comma.
-                value = value.Replace('.', ',');
+                // Decimal commas become points and are parsed culture-free, so "1,5" and "1.5" both
+                // give 1.5 on any device.
+                value = value.Replace(',', '.');
             }
             
-            return (T)Convert.ChangeType(value, typeof(T));
+            return (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (InvalidCastException ice)
         {
