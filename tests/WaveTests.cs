@@ -245,6 +245,12 @@ namespace Game.Tests
             Assert.True(Playing("Weapon_ShotGunVerti_Shot"));
             RunUntil(() => AnyHit, 10, "a pellet hit");
             Assert.All(Enemies, e => Assert.Equal(0, (e.MaxHP - e.HP) % 3));
+            // More pellets in the air than one instanced draw takes: all are drawn.
+            var barrels = (System.Collections.Generic.List<Transform>)gun.Get("transProjectileSpownPoints");
+            for (int i = 0; i < 1100; i++) td.shotGunVertiBullertManager.Spawn(barrels, 0, gun.Sobj, gun);
+            long drawn = Graphics.DrawnInstances;
+            Host.Frame();
+            Assert.True(Graphics.DrawnInstances - drawn >= 1100);
             NoExceptions();
         }
 

@@ -119,9 +119,10 @@ namespace Logic.Projectile
             {
                 projectiles[i].GetModdelMatrix(ref mats[i], scale);
             });
-            // A single instanced draw call is made; Unity caps one DrawMeshInstanced call at 1023
-            // matrices.
-            Graphics.DrawMeshInstanced(mesh, 0, material, mats);
+            // Unity caps one DrawMeshInstanced call at 1023 matrices, so they are drawn in batches
+            // of 1023.
+            for (int i = 0; i < mats.Length; i += 1023)
+                Graphics.DrawMeshInstanced(mesh, 0, material, mats[i..Mathf.Min(i + 1023, mats.Length)]);
         }
     }
 

@@ -149,7 +149,8 @@ namespace Logic.Towers
             // Each index writes only to its own slot, so the parallel fill needs no locking.
             Parallel.For(0, mats.Length, (i) => { currentBullets[i].GetModdelMatrix(ref mats[i], gfx_scale); });
 
-            Graphics.DrawMeshInstanced(mesh, 0, material, mats);
+            for (int i = 0; i < mats.Length; i += 1023)
+                Graphics.DrawMeshInstanced(mesh, 0, material, mats[i..Mathf.Min(i + 1023, mats.Length)]);
         }
 
         public void Dispose()
