@@ -280,6 +280,15 @@ namespace Game.Tests
             Assert.True(framesBurnt >= 1);
             Assert.Equal(Math.Round(framesBurnt), framesBurnt, 3);
             Assert.True(Playing("Weapon_Flammenwerfer_Feuer"));
+            // The battery runs dry and is filled again with the target still in range: the flame comes back.
+            var fire = ((System.Collections.Generic.List<ParticleSystem>)flames.GetComponent<Logic.Towers.FlammenwerferAnimation>().Get("particleSystems")).Single();
+            Assert.True(fire.emission.enabled);
+            flames.Set("<CurrentEnergy>k__BackingField", 0.0);
+            Host.Frame();
+            Assert.False(fire.emission.enabled);
+            flames.AddEnergy(flames.FreeEnergySpace);
+            Host.Frame();
+            Assert.True(fire.emission.enabled);
             NoExceptions();
         }
 

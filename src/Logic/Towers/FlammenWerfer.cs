@@ -89,8 +89,10 @@ namespace Logic.Towers
 
             if (!HasEnoughtEnergyForNextShot)
             {
-                // Without energy the flame and its looping sound are switched off.
+                // Without energy the flame and its looping sound are switched off, and the target is
+                // dropped so that FindNewTarget switches the flame on again once energy returns.
                 StopShootingAnimationAndSound();
+                targetEnemyIdx = -1;
                 return;
             }
 
