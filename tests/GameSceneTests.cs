@@ -72,6 +72,8 @@ namespace Game.Tests
             Assert.Equal(new Vector2Int(1, 0), td.fogChunkManager.GetAllChunks.Single(c => c.IsBought).ChunkPos);
             Assert.Equal((5.0, 1.0), (td.inventar.GetResourceAmount(ResourceTyp.Metal), td.inventar.GetResourceAmount(ResourceTyp.Gold)));
             Assert.True(Song().loop && !Song().mute);
+            // The scene's volumes 0.4 (song) and 0.8 (loudest) are normalised to 0.5 and 1.
+            Assert.Equal(0.5f, Song().volume);
             Host.RunSeconds(5);
             NoExceptions();
             // The grass field holds more instances than one instanced draw takes; each frame draws them all.

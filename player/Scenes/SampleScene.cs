@@ -46,7 +46,7 @@ namespace Player
             Wire.New<Master>("Master");
         }
 
-        /// <summary>One entry with a blank clip for every SoundType the code plays.</summary>
+        /// <summary>One entry with a blank clip for every SoundType the code plays; the volumes as set in the inspector, the music at half the loudest.</summary>
         private static Mono.SoundManager NewSoundManager()
         {
             var entries = new List<SoundData_Singel>();
@@ -55,7 +55,7 @@ namespace Player
                 entries.Add(new SoundData_Singel
                 {
                     clips = new List<AudioClip> { new AudioClip { name = typ.ToString(), length = loop ? 60 : 1 } },
-                    soundType = typ, soundCategory = category, Volume = 1, Loop = loop, Is3D = is3D, fadeOutDuration = loop ? 0.3f : 0,
+                    soundType = typ, soundCategory = category, Volume = category == SoundCategory.Music ? 0.4f : 0.8f, Loop = loop, Is3D = is3D, fadeOutDuration = loop ? 0.3f : 0,
                 });
             }
             Add(SoundType.InGameSong, loop: true, category: SoundCategory.Music, is3D: false);

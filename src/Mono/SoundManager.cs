@@ -101,10 +101,10 @@ namespace Mono
 
         void Awake()
         {
-            // Sound objects are built before the volumes are normalised; whether they see the new
-            // volumes depends on whether Sound copies the structs.
-            InitializeSounds();
+            // The volumes are normalised before the Sound objects are built, because Sound copies
+            // the structs.
             NomireVolumen();
+            InitializeSounds();
         }
 
         private void NomireVolumen()
