@@ -53,6 +53,7 @@ namespace Logic.Towers
 
             targetEnemyIdx = -1;
             smelterAnimation.Deactivate();
+            isBeamActive = false;
             RecalculateUpgrades();
             TryStopSound();
         }
