@@ -87,9 +87,9 @@ namespace Mono
 
             // Example: going from 0.65 to 0.35 health gives floor(1.75)=1 and floor(3.25)=3, so 2
             // particles; healing gives a negative count and emits nothing.
-            int countOld = Mathf.FloorToInt((1 - proHpEnemyOld) * 5);
-            // The tiny offset makes exact multiples such as 0.4 reach their step despite float
-            // rounding.
+            int countOld = Mathf.FloorToInt((1 - proHpEnemyOld) * 5 + 0.0001f);
+            // The tiny offset, in both counts, makes exact multiples such as 0.4 reach their step
+            // despite float rounding.
             int countNew = Mathf.FloorToInt((1 - proHpEnemyNew) * 5 + 0.0001f);
 
             int count = countNew - countOld;
