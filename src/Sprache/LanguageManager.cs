@@ -189,14 +189,14 @@ namespace Sprache
                 var time = Get.ToString.Round(reloadTime, 3);
                 switch (CurrentLanguage)
                 {
-                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Nachladezeit: ", Col_txt_main), (time, Col_txt_highlight), (" /s", Col_txt_main));
-                    case Language.Englisch: return Get.UI.GenerateColoredText(("Reload Time: ", Col_txt_main), (time, Col_txt_highlight), (" /s", Col_txt_main));
-                    case Language.Russisch: return Get.UI.GenerateColoredText(("Время перезарядки: ", Col_txt_main), (time, Col_txt_highlight), (" /с", Col_txt_main));
-                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("重裝時間: ", Col_txt_main), (time, Col_txt_highlight), (" / 秒", Col_txt_main));
-                    case Language.Japanisch: return Get.UI.GenerateColoredText(("リロード時間: ", Col_txt_main), (time, Col_txt_highlight), (" / 秒", Col_txt_main));
-                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Tempo di ricarica: ", Col_txt_main), (time, Col_txt_highlight), (" /s", Col_txt_main));
-                    case Language.Französisch: return Get.UI.GenerateColoredText(("Temps de recharge: ", Col_txt_main), (time, Col_txt_highlight), (" /s", Col_txt_main));
-                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Tiempo de recarga: ", Col_txt_main), (time, Col_txt_highlight), (" /s", Col_txt_main));
+                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Nachladezeit: ", Col_txt_main), (time, Col_txt_highlight), (" s", Col_txt_main));
+                    case Language.Englisch: return Get.UI.GenerateColoredText(("Reload Time: ", Col_txt_main), (time, Col_txt_highlight), (" s", Col_txt_main));
+                    case Language.Russisch: return Get.UI.GenerateColoredText(("Время перезарядки: ", Col_txt_main), (time, Col_txt_highlight), (" с", Col_txt_main));
+                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("重裝時間: ", Col_txt_main), (time, Col_txt_highlight), (" 秒", Col_txt_main));
+                    case Language.Japanisch: return Get.UI.GenerateColoredText(("リロード時間: ", Col_txt_main), (time, Col_txt_highlight), (" 秒", Col_txt_main));
+                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Tempo di ricarica: ", Col_txt_main), (time, Col_txt_highlight), (" s", Col_txt_main));
+                    case Language.Französisch: return Get.UI.GenerateColoredText(("Temps de recharge: ", Col_txt_main), (time, Col_txt_highlight), (" s", Col_txt_main));
+                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Tiempo de recarga: ", Col_txt_main), (time, Col_txt_highlight), (" s", Col_txt_main));
                     default: throw new Exception("Sprache nicht gefunden");
                 }
             }
