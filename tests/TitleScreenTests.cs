@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Sprache;
 using TitelScreen;
@@ -21,6 +22,8 @@ namespace Game.Tests
             // Stands for the game scene, so these tests see the switch without running the game.
             Host.RegisterScene("SampleScene", () => { gameArrived = true; new GameObject("Game"); });
             DataCarrier.saveName = null;
+            // A fresh start of the game: its first title screen plays the full intro.
+            typeof(TitelScreenAnimation).GetField("WurdeAnimationBereitsEinmalGespielt", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         private static void LoadTitle()

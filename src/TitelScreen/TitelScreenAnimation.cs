@@ -49,8 +49,6 @@ namespace TitelScreen
 
             float splashScreenAnimationTime = 0.01f;
 
-            splashScreenAnimationTime = 3f;
-
             if (!WurdeAnimationBereitsEinmalGespielt)
             {
                 splashScreenAnimationTime = 3f;
@@ -103,7 +101,7 @@ namespace TitelScreen
             trans_Bam.gameObject.SetActive(false);
 
             //Logo an Stelle teleportiehren
-            CopyRectTransform(rTrans_Logo,rTrans_LogoStartPos);
+            CopyRectTransform(rTrans_LogoStartPos,rTrans_Logo);
 
             //Background auflösen
             TweanerFloat tweanyBackgroundColor;
