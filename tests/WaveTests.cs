@@ -245,6 +245,12 @@ namespace Game.Tests
             Assert.True(Playing("Weapon_ShotGunVerti_Shot"));
             RunUntil(() => AnyHit, 10, "a pellet hit");
             Assert.All(Enemies, e => Assert.Equal(0, (e.MaxHP - e.HP) % 3));
+            // More pellets in the air than one instanced draw takes: all are drawn.
+            var barrels = (System.Collections.Generic.List<Transform>)gun.Get("transProjectileSpownPoints");
+            for (int i = 0; i < 1100; i++) td.shotGunVertiBullertManager.Spawn(barrels, 0, gun.Sobj, gun);
+            long drawn = Graphics.DrawnInstances;
+            Host.Frame();
+            Assert.True(Graphics.DrawnInstances - drawn >= 1100);
             NoExceptions();
         }
 
@@ -274,6 +280,15 @@ namespace Game.Tests
             Assert.True(framesBurnt >= 1);
             Assert.Equal(Math.Round(framesBurnt), framesBurnt, 3);
             Assert.True(Playing("Weapon_Flammenwerfer_Feuer"));
+            // The battery runs dry and is filled again with the target still in range: the flame comes back.
+            var fire = ((System.Collections.Generic.List<ParticleSystem>)flames.GetComponent<Logic.Towers.FlammenwerferAnimation>().Get("particleSystems")).Single();
+            Assert.True(fire.emission.enabled);
+            flames.Set("<CurrentEnergy>k__BackingField", 0.0);
+            Host.Frame();
+            Assert.False(fire.emission.enabled);
+            flames.AddEnergy(flames.FreeEnergySpace);
+            Host.Frame();
+            Assert.True(fire.emission.enabled);
             NoExceptions();
         }
 
