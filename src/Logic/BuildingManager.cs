@@ -54,9 +54,9 @@ namespace Logic
             get => NotTowerOrder.Any(sobj => sobj is SO.Bank && !IsBuildingUnlocked(sobj) && CanUnlockBuilding(sobj));
         }
         public bool CanBuyBank {
-            // Every bank in NotTowerOrder has to be unlocked here, because CanBuyBuilding throws
-            // for a locked one.
-            get => NotTowerOrder.Any(sobj => sobj is SO.Bank && CanBuyBuilding(sobj));
+            // The unlock check must come before CanBuyBuilding, which throws for a locked
+            // building.
+            get => NotTowerOrder.Any(sobj => sobj is SO.Bank && IsBuildingUnlocked(sobj) && CanBuyBuilding(sobj));
         }
         public bool CanUpgradeAnyBank
         {
