@@ -214,6 +214,10 @@ namespace Game.Tests
             Assert.Equal(3, solar.SolarCount);
             Host.Frame();
             Assert.Equal(3 * 15, solar.EnergyPerSecond);
+            td.inventar.AddResourceAmount(10300, Res.Metal);
+            for (int i = 0; i < 1030; i++) Ui.SolarPower.BTN_Buy_SolarCells();
+            Assert.Equal(1033, solar.SolarCount);
+            Host.Frame();                                  // more cells than one instanced draw takes
             NoExceptions();
         }
 

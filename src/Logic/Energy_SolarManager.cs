@@ -248,7 +248,8 @@ public class Energy_SolarManager : ISaveable_Game
 
             allModelMats.Add(newModelMat);
         }
-        Graphics.DrawMeshInstanced(meshSolarCell, 0, materialSolarCell, allModelMats);
+        for (int i = 0; i < allModelMats.Count; i += 1023)
+            Graphics.DrawMeshInstanced(meshSolarCell, 0, materialSolarCell, allModelMats.GetRange(i, Mathf.Min(1023, allModelMats.Count - i)));
     }
 }
 }
