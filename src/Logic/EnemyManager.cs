@@ -682,7 +682,8 @@ namespace Logic
 
                 public void Render()
                 {
-                    Graphics.DrawMeshInstanced(mesh, 0, Material, matrixs);
+                    for (int i = 0; i < matrixs.Length; i += 1023)
+                        Graphics.DrawMeshInstanced(mesh, 0, Material, matrixs[i..Mathf.Min(i + 1023, matrixs.Length)]);
                 }
 
                 public void CreateMats()
