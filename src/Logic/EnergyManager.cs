@@ -263,7 +263,8 @@ namespace Logic
                 index++;
                 allMats[index] = item.GetModelMatrix();
             }
-            Graphics.DrawMeshInstanced(droneMesh, 0, droneMaterial, allMats);
+            for (int i = 0; i < allMats.Length; i += 1023)
+                Graphics.DrawMeshInstanced(droneMesh, 0, droneMaterial, allMats[i..Mathf.Min(i + 1023, allMats.Length)]);
 
             var ballMats = new List<Matrix4x4>();
             index = -1;
@@ -278,7 +279,8 @@ namespace Logic
                 Get.Mat4.Translate(ref m, localOffsetBall);
                 ballMats.Add(m);
             }
-            Graphics.DrawMeshInstanced(droneBallMesh, 0, droneBallMaterial, ballMats);
+            for (int i = 0; i < ballMats.Count; i += 1023)
+                Graphics.DrawMeshInstanced(droneBallMesh, 0, droneBallMaterial, ballMats.GetRange(i, Mathf.Min(1023, ballMats.Count - i)));
 
         }
 
