@@ -35,8 +35,8 @@ namespace Logic
         /// only ever sets them after finishing its work.
         /// </summary>
         private bool startNewRecalculation = false;
-        private bool isTaskFree = true;
-        private bool isTaskFinished = false;
+        private volatile bool isTaskFree = true;
+        private volatile bool isTaskFinished = false;
         private Task currentTask = null;
 
         //global variables -> memory allocation for dijkstra pathfinding
@@ -104,9 +104,10 @@ namespace Logic
                 finally
                 {
                     // Runs even when the calculation throws, so Update copies whatever is in the
-                    // buffer and the manager can start again.
-                    isTaskFree = true;
+                    // buffer and the manager can start again. Finished is set before free, so
+                    // this flag can never arrive after a new task has started.
                     isTaskFinished = true;
+                    isTaskFree = true;
                 }
 
             });
@@ -120,7 +121,7 @@ namespace Logic
         /// </summary>
         public void Update()
         {
-            if (isTaskFinished)
+            if (isTaskFinished && isTaskFree)
             {
                 isTaskFinished = false;
                 // The copy must happen before a new task starts, because the task writes into the
