@@ -278,6 +278,15 @@ namespace Game.Tests
             Assert.InRange(Time.time - start, 9.0f, 9.25f); // two farms: 8.75 % faster
             Assert.Equal(metal + 1, Metal, 3);
             Assert.Equal(0, td.inventar.GetResourceAmount(Res.ScrapMetal), 3);
+
+            double rate = 0;                               // farm 51 starts a new block of 50: the rate rises by 10 %
+            while (group.FarmCount < 51)
+            {
+                rate = group.OutputCount / group.ProductionTime;
+                td.inventar.AddResourceAmount(group.GetNextFarmPrice(0), Res.Metal);
+                Assert.True(group.TryBuyFarm());
+            }
+            Assert.Equal(1.1, group.OutputCount / group.ProductionTime / rate, 6);
             NoExceptions();
         }
 

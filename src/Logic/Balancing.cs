@@ -214,9 +214,9 @@ namespace Logic
                     productionAmmount = sobj.ProductionAmmount;
                     productionTime = sobj.ProductionTime;
 
-                    // 1 / 0.9125^50 exactly cancels the 50 time reductions applied before each
-                    // reset.
-                    double FitTzu10Prozent = (1.0 / Math.Pow(0.9125f, 50 * 1));
+                    // 1 / 0.9125^49 exactly cancels the 49 time reductions in force just before
+                    // each reset.
+                    double FitTzu10Prozent = (1.0 / Math.Pow(0.9125f, 50 - 1));
 
                     // Each extra farm cuts time by 8.75%; every 50th farm resets the time and
                     // raises the amount so the rate ends up 10% above the rate just before the
