@@ -166,6 +166,8 @@ namespace Game.Tests
             RunOnline(() => Idle && td.flowFieldManager.flowFieldIdx > 0, 60, "the first flow field");
             Host.FrameStep = 0.05f;
             BuildingSteps.StartWave(td);
+            Host.Frames(5);                                // they turn to where they walk damped, not at once
+            Assert.Contains(Enemies, e => e.isAlive && e.velocity != Vector2.zero && Mathf.Abs(Mathf.DeltaAngle(e.rotation, Mathf.Atan2(e.velocity.y, e.velocity.x) * Mathf.Rad2Deg)) > 5);
             RunOnline(() => nexus.HP < nexus.MaxHP, 30, "the first hit on the Nexus");
             Assert.True(Playing("BuildingTakeDemage"));
 

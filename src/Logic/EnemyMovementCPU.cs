@@ -357,7 +357,7 @@ namespace Logic
 
             float angleDiff = Mathf.DeltaAngle(currentR, targetR);
 
-            return currentR + angleDiff;
+            return targetR - angleDiff;
         }
 
         private static Vector2 GetFlow(Vector2 pos, Vector2[,] flowField, int u_width, int u_height)
