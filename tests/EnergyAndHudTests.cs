@@ -452,6 +452,11 @@ namespace Game.Tests
             RunUntil(() => td.tutorialManager.status == Logic.TutorialManager.Status.End, 20, "the tutorial's end");
             Assert.True(sniper.CurrentEnergy >= 99);
             Assert.False(Ui.MasterMenu.IsUiOpen);
+
+            Click(new Vector3(12, 0, 1));                  // the only tower demolished: the quests go back to buying one
+            Ui.BuildingInfo.BTN_DestroyBuilding();
+            Ui.BuildingInfo.BTN_DestroyBuilding_Confirm();
+            Assert.Equal(new[] { Q.BuyFirstTower }, Shown());
             NoExceptions();
         }
 

@@ -404,7 +404,7 @@ namespace Logic
             {
                 SetStatusOfQuest(QuestTyp.UnlockFirstTower, GetUnlockedTowersCount == 0 ? QuestStausTyp.Visable : QuestStausTyp.Compleded);
                 SetStatusOfQuest(QuestTyp.BuyFirstTower, IsQuestCompleted(QuestTyp.UnlockFirstTower), GetBoughtTowersCount > 0);
-                SetStatusOfQuest(QuestTyp.CloseBuyNewBuilidingPannel, IsQuestCompleted(QuestTyp.BuyFirstTower), !IsBuyBuildingPannelOpen);
+                SetStatusOfQuest(QuestTyp.CloseBuyNewBuilidingPannel, IsQuestCompleted(QuestTyp.BuyFirstTower), IsQuestCompleted(QuestTyp.BuyFirstTower) && !IsBuyBuildingPannelOpen);
                 SetStatusOfQuest(QuestTyp.PlaceYourFirstTower, IsQuestCompleted(QuestTyp.CloseBuyNewBuilidingPannel), GetPlacedTowersCount > 0);
                 SetStatusOfQuest(QuestTyp.WaitTillEnergyIsDeliverd, IsQuestCompleted(QuestTyp.PlaceYourFirstTower), HatErsterTurmGenugStrom());
 
