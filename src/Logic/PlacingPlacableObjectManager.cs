@@ -211,20 +211,19 @@ namespace Logic
             // stop-wave button.
             if (waveManager.status == WaveManager.StatusTyp.Inactive)
             {
-                var building = obj as Building;
-                if (building != null)
-                {
-                    // ranch cirlce
-                    towerRangeVisualisationManager.SelectBuilding(building);
-                }
-                
-
                 // cancle old modes
                 if (HoverModeActiv)
                 {
                     // Any previous hover is cancelled first so its tiles and fog state are reset
                     // before the new hover starts.
                     StopHoverMode(true);
+                }
+
+                var building = obj as Building;
+                if (building != null)
+                {
+                    // ranch cirlce
+                    towerRangeVisualisationManager.SelectBuilding(building);
                 }
              
 
