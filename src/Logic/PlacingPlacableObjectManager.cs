@@ -187,6 +187,9 @@ namespace Logic
         public void Dispose()
         {
             StopHoverMode(true);
+            inputSheet.td.placeObject.OnStopHoverMode -= StopHoverMode;
+            inputSheet.td.placeObject.OnRotateHoverdObj -= RoateteHoveredObj;
+            inputSheet.td.placeObject.OnTryStartHoverModeOnPosition -= TryStartHoverModeOnPosition;
         }
 
 
