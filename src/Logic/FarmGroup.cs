@@ -316,6 +316,7 @@ namespace Logic
 			Get.Rectangle rect;
 
 			GameObject selectObjVisualtistion;
+			GameObject untergrund;
 			Material material;
 
 			bool isActive;
@@ -330,7 +331,7 @@ namespace Logic
 				this.rect = rect;
 
 
-				// Must be removed again in Dispose; the ground object created below is not stored.
+				// Must be removed again in Dispose, as must the ground object created below.
 				selectObjVisualtistion = GameObject.Instantiate(prefabManager.instObj_Farm_Selected);
 				selectObjVisualtistion.transform.position = new Vector3(rect.Right, 0.01f, rect.Bottom);
 
@@ -342,6 +343,7 @@ namespace Logic
 				// Alternating ground prefabs by even and odd index visually separate neighbouring
 				// groups.
 				GameObject g = GameObject.Instantiate(farmGroup.farmGroupIdx % 2 == 0 ? prefabManager.instObj_Farm_Untergrund1 : prefabManager.instObj_Farm_Untergrund2);
+				untergrund = g;
 
 				g.transform.position = new Vector3(rect.Right, 0, rect.Bottom);
 				g.transform.localScale = new Vector3(1000, 5, rect.Height);
@@ -401,6 +403,7 @@ namespace Logic
 			{
 				Close();
 				GameObject.Destroy(selectObjVisualtistion);
+				GameObject.Destroy(untergrund);
 				inputSheet.OnClickIn3D -= OnClickIn3D;
 				inputSheet.OnClickIn3D_Late -= OnClickIn3D_Late;
 			}
