@@ -176,5 +176,10 @@ namespace Logic
                 rawImage.texture = texure;
             }
         }
+
+        public void Dispose()
+        {
+            bufferData.Release();
+        }
     }
 }

@@ -234,6 +234,7 @@ namespace Logic
             fogChunkManager.Dispose();
 
             energyManager.Dispose();
+            helthBarRenderer.Dispose();
 
             mainUi.IconMenu.DisconectFromGame();
         }
