@@ -136,8 +136,8 @@ namespace Logic
             // treated as a tutorial moment just once.
             if (Empty && ConstructionWorkerLvl == 0)
             {
-                SetStatusOfQuest(QuestTyp.BuyFirstSolarPannel, QuestStausTyp.Visable);
-                SetStatusOfQuest(QuestTyp.UpgradeFirstAccu, QuestStausTyp.Visable);
+                ActivateQuestWhenNotCompleted(QuestTyp.BuyFirstSolarPannel, bedingungZumActivieren: true);
+                ActivateQuestWhenNotCompleted(QuestTyp.UpgradeFirstAccu, bedingungZumActivieren: true);
             }
         }
 
