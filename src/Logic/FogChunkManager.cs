@@ -145,6 +145,11 @@ namespace Logic
                     }
                 }
             }
+            else
+            {
+                foreach (var item in chunks)
+                    item.Gfx.SetHovered(false);
+            }
         }
         public void UnselectAllChunks() {
 
