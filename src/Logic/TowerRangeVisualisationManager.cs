@@ -57,14 +57,15 @@ namespace Logic
                 material.SetFloat("_mainAlpha", proAlphaCurrent);
                 proAlphaInShader = proAlphaCurrent;
 
-                // When almost transparent the circle is switched off and the radius reset, so the
-                // next selection grows it from zero.
+                // When almost transparent the circle is switched off, the radius reset and the
+                // tower let go, so the next selection grows it from zero.
                 trans_circle.gameObject.SetActive(proAlphaCurrent >= SMAL_FLOAT);
 
                 if (proAlphaCurrent <= SMAL_FLOAT)
                 {
                     currentRadius = 0;
                     targetRadius = 0;
+                    currentTower = null;
                 }
             }
 
