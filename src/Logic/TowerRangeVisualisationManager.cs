@@ -81,8 +81,9 @@ namespace Logic
                     // wenn der turm anfängt zu springen dann soll der kreis seine positon direkt ändern
                 }
 
-                // Damps toward the tower on the XZ plane, using lambda 10.
-                trans_circle.position = Get.Vector.v2_to_v3(Get.Math.Damp(Get.Vector.v3_to_v2(trans_circle.transform.position), Get.Vector.v3_to_v2(currentTower.transform.position), MOVEMENT_DAMP_LAMBDA));
+                // Damps toward the tower on the XZ plane, using lambda 10, slightly raised to avoid
+                // z-fighting with the ground.
+                trans_circle.position = Get.Vector.v2_to_v3(Get.Math.Damp(Get.Vector.v3_to_v2(trans_circle.transform.position), Get.Vector.v3_to_v2(currentTower.transform.position), MOVEMENT_DAMP_LAMBDA)) + new Vector3(0, 0.001f, 0);
                 lastPositionOfTower = Get.Vector.v3_to_v2(currentTower.transform.position);
             }
 
