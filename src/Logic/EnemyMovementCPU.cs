@@ -211,7 +211,7 @@ namespace Logic
                     // wan phasse durch eine blockadequarecke, fix sie
                     if (u_hasFlowField)
                     {
-                        Vector2 cloesestFlow = flow;
+                        Vector2 cloesestFlow = GetFlow(enemy.position, flowField, u_width, u_height);
                         // A flow near zero means the cell is blocked or has no direction, i.e. the
                         // enemy has slipped into an occupied cell.
                         bool phasedInAnEckeHin = Mathf.Abs(cloesestFlow.x) + Mathf.Abs(cloesestFlow.y) <= 0.05f;
