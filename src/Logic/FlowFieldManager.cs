@@ -299,10 +299,11 @@ namespace Logic
                     for (int x = 0; x < height; x++)
                     {
                         // Stored index points from the parent to this cell; adding 4 reverses it
-                        // so the vector points toward the building.
+                        // so the vector points toward the building. A cell the search never
+                        // reached has no way there and gets a zero vector.
                         int reversedIdx = (flowFieldBuffer[y, x] + ((8 + 4) % 8)) % 8;
                         flowFieldBufferVector2[y, x] = (Vector2)neighborList[reversedIdx];
-                        flowFieldBufferVector2[y, x] = flowFieldBufferVector2[y, x].normalized;
+                        flowFieldBufferVector2[y, x] = distanceMap[y, x] == float.MaxValue ? Vector2.zero : flowFieldBufferVector2[y, x].normalized;
                     }
                 }
 
