@@ -214,6 +214,10 @@ namespace Game.Tests
             Assert.Equal(3, solar.SolarCount);
             Host.Frame();
             Assert.Equal(3 * 15, solar.EnergyPerSecond);
+            td.inventar.AddResourceAmount(10300, Res.Metal);
+            for (int i = 0; i < 1030; i++) Ui.SolarPower.BTN_Buy_SolarCells();
+            Assert.Equal(1033, solar.SolarCount);
+            Host.Frame();                                  // more cells than one instanced draw takes
             NoExceptions();
         }
 
@@ -274,6 +278,15 @@ namespace Game.Tests
             Assert.InRange(Time.time - start, 9.0f, 9.25f); // two farms: 8.75 % faster
             Assert.Equal(metal + 1, Metal, 3);
             Assert.Equal(0, td.inventar.GetResourceAmount(Res.ScrapMetal), 3);
+
+            double rate = 0;                               // farm 51 starts a new block of 50: the rate rises by 10 %
+            while (group.FarmCount < 51)
+            {
+                rate = group.OutputCount / group.ProductionTime;
+                td.inventar.AddResourceAmount(group.GetNextFarmPrice(0), Res.Metal);
+                Assert.True(group.TryBuyFarm());
+            }
+            Assert.Equal(1.1, group.OutputCount / group.ProductionTime / rate, 6);
             NoExceptions();
         }
 
@@ -441,6 +454,11 @@ namespace Game.Tests
             RunUntil(() => td.tutorialManager.status == Logic.TutorialManager.Status.End, 20, "the tutorial's end");
             Assert.True(sniper.CurrentEnergy >= 99);
             Assert.False(Ui.MasterMenu.IsUiOpen);
+
+            Click(new Vector3(12, 0, 1));                  // the only tower demolished: the quests go back to buying one
+            Ui.BuildingInfo.BTN_DestroyBuilding();
+            Ui.BuildingInfo.BTN_DestroyBuilding_Confirm();
+            Assert.Equal(new[] { Q.BuyFirstTower }, Shown());
             NoExceptions();
         }
 
