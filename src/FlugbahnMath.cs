@@ -17,11 +17,11 @@ public class FlugbahnMath
     public Vector2? BerechneSpawnSpeedVecotr(float startHeight, float horizontalTrowDistance, float startSpeed, bool prioHochWurft)
     {
         double g = gravity;
-        double h = (double)startHeight;
-        double speed = (double)startSpeed;
+        double h = startHeight;
+        double speed = startSpeed;
         // The distance is clamped to at least 0.0001 so that s is never zero in the solution
         // below.
-        double s = (double)math.max(0.0001d, (double)horizontalTrowDistance);
+        double s = math.max(0.0001d, horizontalTrowDistance);
 
         //Vxsqrt: waagerechte Geschwindigkeit zum quadrat, nachdem geprueft werden kann, ob die berechnte waagerechte Komponente nach Einsetzen den angestrebten Wurf ergibt
         Vector2? Helper(double VxSqrt)
@@ -30,7 +30,7 @@ public class FlugbahnMath
                 // solution gives no throw.
                 if(VxSqrt < 0) return null;
                 
-                double vx = math.sqrt((double)VxSqrt); //waagerechte komponente (horizontal)
+                double vx = math.sqrt(VxSqrt); //waagerechte komponente (horizontal)
                 // abs keeps the square root defined when vx rounds slightly above speed.
                 double vy = math.sqrt(math.abs(speed * speed - vx * vx)); //senkrechte komponente (vertikal)
               
@@ -110,7 +110,7 @@ public class FlugbahnMath
 
     public double BerechneFlugDistance(Vector2 startSpeedVector, double startHeight)
     {
-        return BerechneFlugDauer(startSpeedVector, startHeight) * (double)startSpeedVector.x;
+        return BerechneFlugDauer(startSpeedVector, startHeight) * startSpeedVector.x;
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class FlugbahnMath
     public double BerechneStartSpeed(float startHeight, float horizontalTrowDistance)
     {
         double g = gravity;
-        return math.sqrt((double)horizontalTrowDistance * g);
+        return math.sqrt(horizontalTrowDistance * g);
     }
 
     /// <summary>
