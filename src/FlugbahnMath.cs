@@ -102,10 +102,10 @@ public class FlugbahnMath
     /// </summary>
     public double BerechneFlugDauer(Vector2 startSpeedVector, double startHeight)
     {
-        double vx = gravity;
+        double g = gravity;
         double h = startHeight;
-        double k = startSpeedVector.y / vx;
-        return k + math.sqrt(k * k + (2d * h) / vx);
+        double k = startSpeedVector.y / g;
+        return k + math.sqrt(k * k + (2d * h) / g);
     }
 
     public double BerechneFlugDistance(Vector2 startSpeedVector, double startHeight)
