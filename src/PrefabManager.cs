@@ -106,20 +106,20 @@ public class PrefabManager : MonoBehaviour
     private void InitSobjBank()
     {
         // 1. Alle Sobjs in eine Liste kopieren
-        var Bank = new List<SO.Bank>();
-        foreach (var seed in PlacedObjects)
+        var banks = new List<SO.Bank>();
+        foreach (var placedObject in PlacedObjects)
         {
-            if (seed is SO.Bank b)
-                Bank.Add(b);
+            if (placedObject is SO.Bank bank)
+                banks.Add(bank);
         }
 
         // 2. Listen nach SO.Bank.MetalGoldFactor sortieren
-        Bank.Sort((x, y) => y.MetalGoldFactor.CompareTo(x.MetalGoldFactor));
+        banks.Sort((x, y) => y.MetalGoldFactor.CompareTo(x.MetalGoldFactor));
 
         // 3. Level zuschreiben
-        for (int i = 0; i < Bank.Count; i++)
+        for (int i = 0; i < banks.Count; i++)
         {
-            Bank[i].Level = i + 1; // Level fängt bei 1 an
+            banks[i].Level = i + 1; // Level fängt bei 1 an
         }
     }
 
