@@ -185,8 +185,7 @@ public class Clicker_TimeLine_SlotLvl :MonoBehaviour
             bool upgradeIstNochNichtFreigeschaltet = towerDefence.bigCristallManager.IstCristallLvlEinUpgrade(sesongLvlNumber);
             if (upgradeIstNochNichtFreigeschaltet)
             {
-                Sprite sprite = towerDefence.mainUi.prefabManager.CristallsSprites[sesongLvlNumber -1];
-                img_Kristall.sprite = sprite;
+                img_Kristall.sprite = towerDefence.mainUi.prefabManager.CristallsSprites[sesongLvlNumber -1];
                 txt_hoverKristall.text = towerDefence.mainUi.BigCristall.TryGetInfoText(sesongLvlNumber);
 
 

@@ -248,10 +248,8 @@ public class ElasticLayoutGroup : MonoBehaviour
 			// Inactive children take up no space when ignoreInactiveGameobjs is set.
 			if (!ignoreInactiveGameobjs || childRect.gameObject.activeSelf)
 			{
-				Rect childRectRect = Childs[i].rect;
-
 				// Sizes include local scale, so a child scaled to 0.5 occupies half its rect.
-				Vector2 extents = childRectRect.size;
+				Vector2 extents = childRect.rect.size;
 				extents.x *= childRect.localScale.x;
 				extents.y *= childRect.localScale.y;
 

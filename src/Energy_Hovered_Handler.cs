@@ -52,8 +52,7 @@ public class Energy_Hovered_Handler : MonoBehaviour
     /// </summary>
     void OnChangeColor(float t)
     {
-        var col = Color.Lerp(col_Hovered, col_Selected, t);
-        currentColor = col;
+        currentColor = Color.Lerp(col_Hovered, col_Selected, t);
         SetColor();
     }
 

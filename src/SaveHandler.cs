@@ -120,15 +120,13 @@ public class SaveHandler
 
     public static bool DoesSaveFileExist<T>(string name) where T : SaveData,new()
     {
-        string p = GeneratePath<T>(name);
-        return SystemManager.FolderExists(p);
+        return SystemManager.FolderExists(GeneratePath<T>(name));
     }
     
     public static string[] GetSaveFileNames<T>()  where T : SaveData, new()
     {
         string path = GeneratePath<T>("");
-        string[] ret = SystemManager.GetFolderNamesInFolder(path);
-        return ret;
+        return SystemManager.GetFolderNamesInFolder(path);
     }
 
     public static void Delete<T>(string name) where T : SaveData, new()

@@ -46,9 +46,7 @@ public class UIP_Slider : MonoBehaviour
 			Touch touch = Input.touches[0];
 			Get.UI.GetRelativePositionInRect(myRectTransform, touch.position, out Vector2 point);
 
-			float x = point.x;
-
-			Set(x);
+			Set(point.x);
 		}
 	}
 
