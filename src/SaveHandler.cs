@@ -85,8 +85,8 @@ public class SaveHandler
 
     /// <summary>
     /// Writes copy 1 and then copy 2. A failed write restarts at copy 1 with the next attempt, and
-    /// after attempts 0, 1 and 2 it throws. Every call recurses, so both copies get the same
-    /// saveTime.
+    /// after attempts 0, 1 and 2 it throws. Every call stamps saveTime anew, so copy 2 never
+    /// carries an earlier time than copy 1.
     /// </summary>
     public static void SaveMain<T>(string fileName, T saveData, int attempt = 0, int dataIndex = 1) where T : SaveData,new()
     {
@@ -99,7 +99,7 @@ public class SaveHandler
             throw new InvalidOperationException("Das Speichern war nicht erfolgreich!!! Stelle sicher, dass alle Klassen mit [System.Serializable] markiert sind");
         }
 
-        // Stamped before writing, so both copies carry the same time and LoadMain picks copy 2.
+        // Stamped before each write, so copy 2 is never older than copy 1 and LoadMain picks copy 2.
         saveData.saveTime = Get.Time.GetTimeSince2000inMiliSeconds(0);
 
         if(SystemManager.Save(GeneratePathTotal<T>(fileName, dataIndex), saveData))
