@@ -55,12 +55,12 @@ public class TextColorHandler : MonoBehaviour
 
     public static List<T> FindObjectsWithScript<T>() where T : Component
     {
-        T[] obj_a = FindObjectsByType<T>(FindObjectsSortMode.None);
-        List<T> obj = new List<T>();
-        foreach (var item in obj_a)
+        T[] found = FindObjectsByType<T>(FindObjectsSortMode.None);
+        List<T> objs = new List<T>();
+        foreach (var item in found)
         {
-            obj.Add(item);
+            objs.Add(item);
         }
-        return obj;
+        return objs;
     }
 }
