@@ -72,16 +72,16 @@ public class UIP_Switcher : MonoBehaviour
 
 	public void SetValues(string[] items)
 	{
-		GameObject[] items2 = new GameObject[items.Length];
+		GameObject[] itemObjs = new GameObject[items.Length];
 		for (int i = 0; i < items.Length; i++)
 		{
-			TMP_Text obj = Instantiate(instObjText).GetComponent<TMP_Text>();
-			obj.text = items[i];
+			TMP_Text txt = Instantiate(instObjText).GetComponent<TMP_Text>();
+			txt.text = items[i];
 
-			items2[i] = obj.gameObject;
+			itemObjs[i] = txt.gameObject;
 		}
 
-		SetValues(items2);
+		SetValues(itemObjs);
 	}
 
 	public void SetValues(GameObject[] items)
