@@ -55,10 +55,10 @@ public class CrackleBomberBombSpawnAnimationHandler : MonoBehaviour
     {
         Transform transBomb;
 
-        public Slot(Transform transProjectileSpownPoints, PrefabManager prefabManager)
+        public Slot(Transform transProjectileSpownPoint, PrefabManager prefabManager)
         {
             var obj = GameObject.Instantiate(prefabManager.InstObj_Bullet_ChrackleBomber);
-            obj.transform.SetParent(transProjectileSpownPoints);
+            obj.transform.SetParent(transProjectileSpownPoint);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localEulerAngles = Vector3.zero;
             obj.transform.localScale = Vector3.one;
