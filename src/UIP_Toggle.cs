@@ -41,7 +41,7 @@ public class UIP_Toggle : MonoBehaviour
 
 		// Refreshes random four-digit numbers on every tween step, so the text changes while the
 		// toggle animates.
-		txt_numbers.text = $"{UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)}"; ;
+		txt_numbers.text = $"{UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)} {UnityEngine.Random.Range(1000, 10000)}";
 	}
 
 
