@@ -57,7 +57,7 @@ public class UIP_Inf : MonoBehaviour
 	/// </summary>
 	public string ApplyFilter(string input, string filter)
 	{
-		return new string(System.Linq.Enumerable.ToArray(input.Where(c => filter.Contains(c))));
+		return new string(input.Where(c => filter.Contains(c)).ToArray());
 	}
 
 	public void SetWithoutNotify(string txt)
