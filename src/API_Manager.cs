@@ -170,7 +170,8 @@ public class API_Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the other POST helpers, no Content-Type header is set and logError is never read.
+    /// Like _Send, and unlike the other POST helpers, no Content-Type header is set and logError is
+    /// never read.
     /// </summary>
     private static IEnumerator _POST_GetString<I>(string path, I dataToSend, Action<string, bool> callback, bool logError)
         where I : class
