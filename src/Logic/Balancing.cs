@@ -47,7 +47,7 @@ namespace Logic
                 /// Each row holds a first and a last spawn chunk row for one index; rows must stay
                 /// ordered by index.
                 /// </summary>
-                static readonly int[,] xSpawnChunks = new int[,] {
+                static readonly int[,] spawnChunkRows = new int[,] {
                     { 2, 2 },
                     { 4, 5 },
                     { 6, 9 },
@@ -58,18 +58,18 @@ namespace Logic
                 {
                     // Indices past the table are clamped to the last row, so higher values reuse
                     // the final spawn band.
-                    brigCristallIdx = brigCristallIdx >= xSpawnChunks.GetLength(0) ? xSpawnChunks.GetLength(0) - 1 : brigCristallIdx;
-                    return xSpawnChunks[brigCristallIdx, 0];
+                    brigCristallIdx = brigCristallIdx >= spawnChunkRows.GetLength(0) ? spawnChunkRows.GetLength(0) - 1 : brigCristallIdx;
+                    return spawnChunkRows[brigCristallIdx, 0];
                 }
 
                 public static Get.Rectangle GetSpawnRect(int brigCristallIdx, FlowFieldManager flowFieldManager)
                 {
-                    brigCristallIdx = brigCristallIdx >= xSpawnChunks.GetLength(0) ? xSpawnChunks.GetLength(0) - 1 : brigCristallIdx;
+                    brigCristallIdx = brigCristallIdx >= spawnChunkRows.GetLength(0) ? spawnChunkRows.GetLength(0) - 1 : brigCristallIdx;
                     // Chunk rows are 10 cells high; row {4, 5} spans y 40 up to (5 + 1) * 10 = 60,
                     // across the full flow-field width.
                     Get.Rectangle rect = new Get.Rectangle(
-                        0, xSpawnChunks[brigCristallIdx, 0] * 10,
-                        flowFieldManager.width, (xSpawnChunks[brigCristallIdx, 1] + 1) * 10);
+                        0, spawnChunkRows[brigCristallIdx, 0] * 10,
+                        flowFieldManager.width, (spawnChunkRows[brigCristallIdx, 1] + 1) * 10);
                     return rect;
                 }
             }
