@@ -38,9 +38,9 @@ namespace Logic
 
                 public static double HP(int iterationsIdx, SO.Enemy sobj)
                 {
-                    // Scales by 1e18 per iteration and then by scrapMetalToMetalFactor (10), so
+                    // Scales by 1e18 per iteration and then by EnemyHpMulti (10), so
                     // iteration 0 with multiplier 3 gives 30 HP.
-                    return (Math.Pow(1e18, iterationsIdx) * sobj.InitialHpMuliplayer) * scrapMetalToMetalFactor;
+                    return (Math.Pow(1e18, iterationsIdx) * sobj.InitialHpMuliplayer) * EnemyHpMulti;
                 }
 
                 /// <summary>
@@ -68,8 +68,8 @@ namespace Logic
                     // Chunk rows are 10 cells high; row {4, 5} spans y 40 up to (5 + 1) * 10 = 60,
                     // across the full flow-field width.
                     Get.Rectangle rect = new Get.Rectangle(
-                        0, spawnChunkRows[brigCristallIdx, 0] * 10,
-                        flowFieldManager.width, (spawnChunkRows[brigCristallIdx, 1] + 1) * 10);
+                        0, spawnChunkRows[brigCristallIdx, 0] * FogChunkManager.CHUNK_SIZE,
+                        flowFieldManager.width, (spawnChunkRows[brigCristallIdx, 1] + 1) * FogChunkManager.CHUNK_SIZE);
                     return rect;
                 }
             }
@@ -161,7 +161,7 @@ namespace Logic
                     var factor = 0.02f;
                     // 2% of max energy plus a flat 10, e.g. level 1 gives ceil(100 * 0.02) + 10 =
                     // 12.
-                    return Math.Ceiling(MaxEnergy(currentLvl) * factor) + scrapMetalToMetalFactor;
+                    return Math.Ceiling(MaxEnergy(currentLvl) * factor) + 10;
                 }
                 public static double EnergyConsumption(int lvlOfDependenceUpgrade, SO.Tower sobj) => sobj.EnergyConsuptionMultiplayer * (Math.Pow(2, lvlOfDependenceUpgrade - 1)) * 0.13f;
 
