@@ -18,7 +18,7 @@ namespace Logic
         {
             // Both values are reset to fixed defaults, so calling this again restores 10 scrap per
             // metal and 1 metal per click.
-            ScrapMetalToMetalFactor = 10;
+            ScrapMetalToMetalFactor = Balancing.scrapMetalToMetalFactor;
             MetallPerClickAmount = 1;
         }
         public void Click()

@@ -105,7 +105,7 @@ namespace Logic
 			OutputCount = prAmmount;
 			// Matches the factor of 10 passed to the scrap metal take in TryStartFarming, giving
 			// ten scrap metal per metal.
-			InputCount = OutputCount * 10;
+			InputCount = OutputCount * Balancing.scrapMetalToMetalFactor;
 		}
 
 		public bool TryBuyFarm()
@@ -162,7 +162,7 @@ namespace Logic
 			{
 				// Takes at most OutputCount metal worth of scrap; less scrap gives a partial
 				// batch, recorded as PercentageWorkload.
-				CurrentProductionOutputAmmount = inventar.TryTakeScrapMetalBasedOnMetalAcmount(OutputCount, 10);
+				CurrentProductionOutputAmmount = inventar.TryTakeScrapMetalBasedOnMetalAcmount(OutputCount, Balancing.scrapMetalToMetalFactor);
 
 				// Below 0.1 metal the cycle is not started and no timer runs, so an empty scrap
 				// store leaves the group idle.
