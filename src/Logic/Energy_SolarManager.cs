@@ -84,7 +84,7 @@ public class Energy_SolarManager : ISaveable_Game
     /// <summary>
     /// Flat price: TryBuy_SolarCells charges one price of 10 metal whatever count it adds.
     /// </summary>
-    public double NewSolarCellPrice => 10d;
+    public double NewSolarCellPrice => PriceOfOneSolar;
     public double NewBauarbeiterPrice => GetPriceOfBuilders(boughtBuilderLvl);
     public bool CanBuy_NewSolarCell => inventar.IsRecourceAvailable(NewSolarCellPrice, Inventar.ResourceTyp.Metal);
     public bool CanBuy_NewBauarbeiter => inventar.IsRecourceAvailable(NewBauarbeiterPrice, Inventar.ResourceTyp.Gold);
