@@ -106,7 +106,7 @@ namespace Logic
             // row (2-1)*5 + (3-1) = 7. Past the end of the table the index wraps: with 40 rows,
             // level 9 wave 1 gives 40, so the iteration is 1 and the row is 0. The iteration index
             // feeds the HP, damage and scrap formulas.
-            int idx_lineNumber = (lvl - 1) * 5 + (wave - 1);
+            int idx_lineNumber = (lvl - 1) * WaveManager.WAVE_COUNT + (wave - 1);
             iterationsIdx = idx_lineNumber / csvReader.GetDataLength();
             idx_lineNumber %= csvReader.GetDataLength();
 
@@ -284,7 +284,7 @@ namespace Logic
             {
                 lvl++;
                 // alle waves der level durchlaufen
-                for (int wave = 1; wave <= 5; wave++)
+                for (int wave = 1; wave <= WaveManager.WAVE_COUNT; wave++)
                 {
                     EnemyManager.CreateWaveEnemyLevelsAndName(lvl, wave, out List<(int typ, bool isMetallic)> enemyTypes, out int _iterationsIdx);
                     // Building stops at the first wave that wraps past the end of the table. Each
@@ -351,13 +351,13 @@ namespace Logic
                 // The row count must be a multiple of five so that every level has all its waves.
                 // Every wave is also checked against MAX_ENEMYS here; an overflow is only logged
                 // here, while CreateWave throws.
-                if (flatLength % 5 != 0) throw new Exception($"Anzahl der waves muss duchr 'WaveManager.WAVE_COUNT' teilbar sein");
-                int lvlCount = flatLength / 5;
+                if (flatLength % WaveManager.WAVE_COUNT != 0) throw new Exception($"Anzahl der waves muss duchr 'WaveManager.WAVE_COUNT' teilbar sein");
+                int lvlCount = flatLength / WaveManager.WAVE_COUNT;
                 System.Random rand = new();
 
                 for (int lvl = 1; lvl <= lvlCount; lvl++)
                 {
-                    for (int wave = 1; wave <= 5; wave++)
+                    for (int wave = 1; wave <= WaveManager.WAVE_COUNT; wave++)
                     {
                         EnemyManager.CreateWaveEnemyLevelsAndName(lvl, wave, out var enemyTypes, out var _);
                         if (enemyTypes.Count > MAX_ENEMYS)
