@@ -172,7 +172,7 @@ namespace Logic
 
                     // Slowed target speed is speed * 0.4 against speed * 2 normally; e.g. speed 3
                     // gives 1.2 versus 6.
-                    float targetSpeed = enemy.slowTimer > 0 ? enemy.speed * SLOW_MaxSpeedMultiplyer * 2 : enemy.speed * 2;
+                    float targetSpeed = enemy.slowTimer > 0 ? enemy.speed * SLOW_MaxSpeedMultiplyer * SPEED_MULTI : enemy.speed * SPEED_MULTI;
 
                     //muss vor dem anwenden der phisik geschehen, da sonst die physik die max speed zerstören kann
                     if (enemy.slowTimer > 0)
