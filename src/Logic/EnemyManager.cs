@@ -392,19 +392,18 @@ namespace Logic
 
                     ref var enemy = ref enemyManager.enemys[i];
 
-                    ref var enemy2 = ref enemyManager.enemys[i];
-                    if (enemy2.isAlive == false)
+                    if (enemy.isAlive == false)
                     {
                         continue;
                     }
 
                     // Berechne das Zielfeld basierend auf der Position.
                     Vector2Int standingField = new(
-                        Math.Clamp((int)enemy2.position.x, 0, placableObjectManager.Width - 1),
-                        Math.Clamp((int)enemy2.position.y, 0, placableObjectManager.Height - 1
+                        Math.Clamp((int)enemy.position.x, 0, placableObjectManager.Width - 1),
+                        Math.Clamp((int)enemy.position.y, 0, placableObjectManager.Height - 1
                         ));
 
-                    Vector2Int nextStepForward = Get.Vector.GetNextField(enemy2.position);
+                    Vector2Int nextStepForward = Get.Vector.GetNextField(enemy.position);
 
                     PlacabledObject obj = placableObjectManager.gridControler.ActivGrid.GetObjAt(nextStepForward.x, nextStepForward.y);
                     if (obj == null)
@@ -466,12 +465,9 @@ namespace Logic
                 // iteration writes only its own slot of the array.
                 Parallel.For(0, count, (int i) =>
                 {
-                    int idx = i;
-
-
                     System.Random rand = new(level * 743 + wave + i * 9643);
 
-                    CreateEnemy(enemyManager.currentIterationsIdx, enemyTypes[i].typ, enemyTypes[i].isMetallic, rand, idx, randomSpawnRangeDelay, spawnRect);
+                    CreateEnemy(enemyManager.currentIterationsIdx, enemyTypes[i].typ, enemyTypes[i].isMetallic, rand, i, randomSpawnRangeDelay, spawnRect);
                 });
 
                 return enemyTypes;
@@ -482,9 +478,9 @@ namespace Logic
                 Vector2 position;
 
                 Vector2 spawnOffset = spawnRect.GetRandomPoint(rand);
-                var coll = prefabManager.GetEnemy(typIdx);
+                var sobj = prefabManager.GetEnemy(typIdx);
 
-                double HP = Enemy.HP(iterationsIdx, coll);
+                double HP = Enemy.HP(iterationsIdx, sobj);
 
                 position = spawnOffset;
                 // A small x jitter below 0.1 keeps enemies that land on the same spawn point from
@@ -493,15 +489,15 @@ namespace Logic
 
                 enemyManager.enemys[idx] = new()
                 {
-                    radius = coll.Radius,
-                    speed = coll.MovementSpeed,
+                    radius = sobj.Radius,
+                    speed = sobj.MovementSpeed,
                     spawnTimer = (float)rand.NextDouble() * randomSpawnRangeDelay,
                     HP = HP,
                     MaxHP = HP,
                     TypIdx = typIdx,
-                    Height = coll.Height,
-                    Mass = coll.Mass,
-                    Sobj = coll,
+                    Height = sobj.Height,
+                    Mass = sobj.Mass,
+                    Sobj = sobj,
 
                     velocity = Vector2.zero,
                     position = position,
@@ -585,23 +581,23 @@ namespace Logic
                 // as metallic. Stripping the armour moves an enemy into the normal group during
                 // the wave, and only groups in this list are drawn. The set also removes
                 // duplicates, so each group is registered once.
-                var enemysDict = new HashSet<(int typ, bool isMetallic)>();
+                var enemyGroupKeys = new HashSet<(int typ, bool isMetallic)>();
 
                 for (int i = 0; i < enemys.Count; i++)
                 {
                     var enemyData = enemys[i];
 
 
-                    enemysDict.Add(enemyData);
+                    enemyGroupKeys.Add(enemyData);
 
                     enemyData.isMetallic = false;
-                    enemysDict.Add(enemyData);
+                    enemyGroupKeys.Add(enemyData);
                 }
 
-                currentEnemyGrousInThisWave = new EnemyGroup[enemysDict.Count];
+                currentEnemyGrousInThisWave = new EnemyGroup[enemyGroupKeys.Count];
                 int currentEnemyGrousInThisWaveIdx = 0;
 
-                foreach (var enemyData in enemysDict)
+                foreach (var enemyData in enemyGroupKeys)
                 {
                     var enemyGroup = GetEnemyGroup(enemyData.typ, enemyData.isMetallic);
 
@@ -861,7 +857,7 @@ namespace Logic
 
             public List<int> GetEnemiesInsideCircle(Vector2 center, float radius)
             {
-                var outsideEnemys = new List<int>();
+                var insideEnemys = new List<int>();
                 var sqr = radius * radius;
 
                 var centerCell = WorldToCell(center.x, center.y);
@@ -874,7 +870,7 @@ namespace Logic
                     // ascending distance.
                     if (item.Item2 > radius + 0.707f)
                     {
-                        return outsideEnemys;
+                        return insideEnemys;
                     }
 
                     foreach (var offset in item.Item1)
@@ -887,14 +883,14 @@ namespace Logic
                             {
                                 if ((enemyManager.enemys[enemyIdx].position - center).sqrMagnitude <= sqr)
                                 {
-                                    outsideEnemys.Add(enemyIdx);
+                                    insideEnemys.Add(enemyIdx);
                                 }
                             }
                         }
                     }
                 }
 
-                return outsideEnemys;
+                return insideEnemys;
             }
 
             public int AreaDemage(Vector2 center, float radius, double demage, float knockBackStrength, bool fallOf, bool isDamageTypAgainstMetallic)
@@ -906,7 +902,7 @@ namespace Logic
 
                 var centerCell = WorldToCell(center.x, center.y);
 
-                int hitCount = 0;
+                int killCount = 0;
 
                 foreach (var item in circlePoints.circ)
                 {
@@ -957,14 +953,14 @@ namespace Logic
                                     // Damage is applied before knock-back, and knock-back still
                                     // applies to the enemy that was just killed. Only kills count
                                     // toward the returned value.
-                                    hitCount += enemyManager.Demage(enemyIdx, realDemage, isDamageTypAgainstMetallic) ? 1 : 0;
+                                    killCount += enemyManager.Demage(enemyIdx, realDemage, isDamageTypAgainstMetallic) ? 1 : 0;
                                     enemyManager.KnockBack(enemyIdx, realDirection * (knockBackStrength * linearFac));
                                 }
                             }
                         }
                     }
                 }
-                return hitCount;
+                return killCount;
             }
 
             public void AreaSlow(Vector2 center, float radius, float slowTime, bool isDamageTypAgainstMetallic)
@@ -1028,9 +1024,9 @@ namespace Logic
 
                     // i is spread row by row over the box. For example, with xCellCount 5, i = 7
                     // gives (min.x + 2, min.y + 1).
-                    var offset = new Vector2Int(minimum.x + i % xCellCount, minimum.y + i / xCellCount);
+                    var cell = new Vector2Int(minimum.x + i % xCellCount, minimum.y + i / xCellCount);
 
-                    if (map.TryGetValue(offset, out var enemys))
+                    if (map.TryGetValue(cell, out var enemys))
                     {
 
                         int nearestEnemyIdx = -1;
@@ -1160,11 +1156,11 @@ namespace Logic
                             foreach (var enemyIdx in enemys)
                             {
                                 var enemyPos = enemyManager.enemys[enemyIdx].position;
-                                var enemySlowBoost = enemyManager.enemys[enemyIdx].slowTimer;
+                                var enemySlowTimer = enemyManager.enemys[enemyIdx].slowTimer;
 
                                 squareDistance = (enemyPos - center).sqrMagnitude;
 
-                                if (squareDistance <= sqr && squareDistance < bestSqrMagnitude && enemySlowBoost <= 0)
+                                if (squareDistance <= sqr && squareDistance < bestSqrMagnitude && enemySlowTimer <= 0)
                                 {
                                     nearestEnemyIdx = enemyIdx;
                                     bestSqrMagnitude = squareDistance;
