@@ -18,11 +18,10 @@ namespace Logic
         private const float ROTATION_LAMBDA = 1f;
         private const float PI = 3.1415926535897931f;
         /// <summary>
-        /// The names are swapped: Deg2Rad holds degrees per radian and is used below to turn Atan2
-        /// radians into degrees.
+        /// Degrees per radian; turns the Atan2 radians below into degrees.
         /// </summary>
-        private const float Deg2Rad = 57.295776f;
-        private const float Rad2Deg = 0.017453294f;
+        private const float Rad2Deg = 57.295776f;
+        private const float Deg2Rad = 0.017453294f;
 
 
         public EnemyMovementCPU(EnemyManager enemyManager)
@@ -45,12 +44,12 @@ namespace Logic
 
             int SQUARE_SIZE = 1;
 
-            int outerLoopMax = enemyManager.enemys.Length;
-            int innerLoopMax = mapValuesCoppy.Length;
+            int enemyCount = enemyManager.enemys.Length;
+            int cellCount = mapValuesCoppy.Length;
 
             // First pass only counts down spawn timers; an enemy becomes alive when its timer
             // reaches zero and is then parked at -100 so this branch never runs for it again.
-            Parallel.For( 0, outerLoopMax, (i) => 
+            Parallel.For( 0, enemyCount, (i) => 
             {
                 var enemy = this.enemyManager.enemys[i];
                 if (enemy.spawnTimer >= -1)
@@ -69,7 +68,7 @@ namespace Logic
             // One work item per occupied cell; each enemy index sits in one cell set, so every
             // enemy is written by a single task, while neighbours in other cells may be read
             // mid-update.
-            Parallel.For(0, innerLoopMax, (c) =>
+            Parallel.For(0, cellCount, (c) =>
             {
 
                 // A separate Random per task, because System.Random is not safe to share across
@@ -77,8 +76,8 @@ namespace Logic
                 var rnd = new System.Random();
                 
 
-                Vector2Int key = mapKeysCoppy[c];
-                var value = mapValuesCoppy[c];
+                Vector2Int cell = mapKeysCoppy[c];
+                var cellEnemys = mapValuesCoppy[c];
 
                 //finde schon mögliche kollisions partner            
                 List<int[]> neighbors = new();
@@ -88,16 +87,16 @@ namespace Logic
                 {
                     foreach (var pos in Get.Vector.SquarRing.GetRing(i))
                     {
-                        Vector2Int generatedKey = new Vector2Int(pos.x + key.x, pos.y + key.y);
-                        if (enemyFinder.map.TryGetValue(generatedKey, out var value2))
+                        Vector2Int generatedKey = new Vector2Int(pos.x + cell.x, pos.y + cell.y);
+                        if (enemyFinder.map.TryGetValue(generatedKey, out var neighborEnemys))
                         {
-                            neighbors.Add(value2.ToArray());
+                            neighbors.Add(neighborEnemys.ToArray());
                         }
                     }
                 }
 
-                //hier alle enemies im array/vektor "value" durchgehen
-                foreach (var i in value)
+                //hier alle enemies im array/vektor "cellEnemys" durchgehen
+                foreach (var i in cellEnemys)
                 {
                     //holt enemy. so kann dieser gelesen und geschrieben werden, muss aber wätend aufgraumt sein
                     EnemyManager.EnemyStruct enemy = this.enemyManager.enemys[i];
@@ -204,7 +203,7 @@ namespace Logic
                         enemy.velocity = newVelocity;
                     }
 
-                    // Apply velocity to moveDirection
+                    // Apply velocity to position
                     enemy.position += enemy.velocity * deltaTime;
 
 
@@ -222,14 +221,14 @@ namespace Logic
                             // The two diagonals of the cell split it into four triangles; the
                             // signs of x-y and 1-x-y tell which edge is nearest, and the enemy is
                             // moved out through that edge.
-                            float fracX_fracY = fract.x - fract.y;
-                            float fracX_floatXILessY = 1 - fract.x - fract.y;
+                            float fracXMinusFracY = fract.x - fract.y;
+                            float oneMinusFracXMinusFracY = 1 - fract.x - fract.y;
 
                             //oben
-                            if (fracX_fracY >= 0)
+                            if (fracXMinusFracY >= 0)
                             {
                                 //links
-                                if (fracX_floatXILessY >= 0)
+                                if (oneMinusFracXMinusFracY >= 0)
                                 {
                                     enemy.position.y = Mathf.Floor(enemy.position.y) - 0.001f;
                                 }
@@ -242,7 +241,7 @@ namespace Logic
                             else//unten
                             {
                                 //links
-                                if (fracX_floatXILessY >= 0)
+                                if (oneMinusFracXMinusFracY >= 0)
                                 {
                                     enemy.position.x = Mathf.Floor(enemy.position.x) - 0.001f;
                                 }
@@ -317,12 +316,12 @@ namespace Logic
                     enemy.position.x = Mathf.Clamp(enemy.position.x, 0, u_width);
                     enemy.position.y = Mathf.Clamp(enemy.position.y, 0, u_height);
 
-                    // Update rotation to face moveDirection
+                    // Update rotation to face the velocity
                     if (enemy.velocity.magnitude > 0)
                     {
                         Vector2 normalized = enemy.velocity.normalized;
                         // Atan2 yields radians; the factor converts to degrees for DampRotation.
-                        float newRotation = Mathf.Atan2(normalized.y, normalized.x) * Deg2Rad;
+                        float newRotation = Mathf.Atan2(normalized.y, normalized.x) * Rad2Deg;
                         enemy.rotation = DampRotation(enemy.rotation, newRotation, ROTATION_LAMBDA, deltaTime);
                     }
 
