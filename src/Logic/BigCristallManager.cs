@@ -101,9 +101,9 @@ namespace Logic
             {
                 IUpgrade upgradeX = upgrades[i];
                 if (i == CurrentCristallIdx) break;
-                if (upgradeX is TowerDemageMultiplier dropUpgrade)
+                if (upgradeX is TowerDemageMultiplier demageUpgrade)
                 {
-                    upgrade *= dropUpgrade.multiplier;
+                    upgrade *= demageUpgrade.multiplier;
                 }
             }
             return upgrade;
@@ -115,9 +115,9 @@ namespace Logic
             {
                 IUpgrade upgradeX = upgrades[i];
                 if (i == CurrentCristallIdx) break;
-                if (upgradeX is SolarProductionMultiplier dropUpgrade)
+                if (upgradeX is SolarProductionMultiplier solarUpgrade)
                 {
-                    upgrade *= dropUpgrade.multiplier;
+                    upgrade *= solarUpgrade.multiplier;
                 }
             }
             return upgrade;
