@@ -19,7 +19,7 @@ namespace Logic
         private const float wasdMoveSpeed = 1;
         private const float rotationSpeed = 90;
         private const float zoomSpeed = .5f;
-        private static readonly Vector2 minMaxHeight = new(3, 8);
+        private static readonly Vector2 minMaxLogHeight = new(3, 8);
 
         #region private states
         /// <summary>
@@ -122,7 +122,7 @@ namespace Logic
             // of 0.5, one wheel notch changes the height by a factor of about 1.41.
             targetLogHeight -= mouseScrollDeltaY * zoomSpeed;
 
-            targetLogHeight = Mathf.Clamp(targetLogHeight, minMaxHeight.x, minMaxHeight.y);
+            targetLogHeight = Mathf.Clamp(targetLogHeight, minMaxLogHeight.x, minMaxLogHeight.y);
         }
         private void UpdateRotation(float rotation) {
 
