@@ -38,7 +38,7 @@ namespace Logic
         private Get.Rectangle akkuClickBereich;
         private Get.Rectangle hangerClickBereich;
         private Get.Rectangle solarClickBereich;
-        public float CurrentProDronesInHanger { get => (float)System.Math.Clamp((double)CurrnetDroneInHangerCount / (double)TotalDroneCount, 0, 1); }
+        public float CurrentProDronesInHanger { get => (float)System.Math.Clamp((double)CurrnetDroneInHangerCount / TotalDroneCount, 0, 1); }
         #region Akku-Upgrades
         public int lvl_MaxEnergyAmount { get; private set; } = 1;
         public double MaxEnergyAmount { get; private set; } = 1;
@@ -112,14 +112,14 @@ namespace Logic
             this.buildingManager = buildingManager;
         }
         const float NO_ENERGY_WARNING_SEPARATION_TIME = 5f;
-        float timeSinceLast_NoEnergyWaring = 0f;
+        float timeToNext_NoEnergyWaring = 0f;
     
         private void TrySpawnEnergyWaring()
         {
             // Spawns at most one set of warnings per 5 seconds. Update counts the timer down.
-            if (timeSinceLast_NoEnergyWaring <= 0f)
+            if (timeToNext_NoEnergyWaring <= 0f)
             {
-                timeSinceLast_NoEnergyWaring = NO_ENERGY_WARNING_SEPARATION_TIME;
+                timeToNext_NoEnergyWaring = NO_ENERGY_WARNING_SEPARATION_TIME;
                 foreach (var item in prefabManager.trans_NoEnergyWarningSpawnPoints)
                 {
                     var clon = GameObject.Instantiate(prefabManager.instObj_TowerNoEnergyWarning);
@@ -227,8 +227,8 @@ namespace Logic
             UpdateNewEnergieLieferung();
             // Production runs before launching so this frame's income is available for the load.
             UpdateDrones();
-            if (timeSinceLast_NoEnergyWaring > 0)
-                timeSinceLast_NoEnergyWaring -= Time.deltaTime;
+            if (timeToNext_NoEnergyWaring > 0)
+                timeToNext_NoEnergyWaring -= Time.deltaTime;
 
             var oldIsAccuEmppty = IsAccuEmpty;
             // Below 5 counts as empty. The quest manager is told only when the state flips, while
