@@ -115,8 +115,8 @@ namespace Logic
 
 			// Offset 0 prices the next farm at the current FarmCount; the count is raised only
 			// after payment succeeds.
-			bool tbuy = inventar.TryTake(GetNextFarmPrice(0), Inventar.ResourceTyp.Metal);
-			if (tbuy)
+			bool bought = inventar.TryTake(GetNextFarmPrice(0), Inventar.ResourceTyp.Metal);
+			if (bought)
 			{
 				FarmCount++;
 				renderer.Refresh();
@@ -126,7 +126,7 @@ namespace Logic
 				questManager.OnBuyFarm(farmGroupIdx, FarmCount);
 
 			}
-			return tbuy;
+			return bought;
 		}
 		public bool CanByFarm()
 		{
@@ -256,7 +256,7 @@ namespace Logic
 			public void Refresh()
 			{
 				// Only the first 500 farms are drawn; further farms still count toward production.
-				long sliceCount = System.Math.Min((long)MAX_COUNT, farmGroup.FarmCount);
+				long sliceCount = System.Math.Min(MAX_COUNT, farmGroup.FarmCount);
 				matrixs = new Matrix4x4[sliceCount];
 				int r = 0;
 				int c = 0;
