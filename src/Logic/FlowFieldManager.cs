@@ -163,14 +163,14 @@ namespace Logic
             // If this cell it visited again (because it has multiple neighbors that are closer to the target), it either updates the distance if its lower or not if its greater.
 
             // Set all Values to default Values
-            for (int y = 0; y < width; y++)
+            for (int x = 0; x < width; x++)
             {
-                for (int x = 0; x < height; x++)
+                for (int y = 0; y < height; y++)
                 {
-                    flowFieldBuffer[y, x] = 0;
-                    besetztMap[y, x] = false;
-                    distanceMap[y, x] = float.MaxValue;
-                    closedMap[y, x] = false;
+                    flowFieldBuffer[x, y] = 0;
+                    besetztMap[x, y] = false;
+                    distanceMap[x, y] = float.MaxValue;
+                    closedMap[x, y] = false;
                 }
             }
 
@@ -181,7 +181,7 @@ namespace Logic
             }
 
 
-            // List with all cell instances that have already been visited
+            // List of the cells still to visit
             List<Vector2Int> to_visit = new List<Vector2Int>();
 
             // Add all field cells as target to the list and set their distance to 0
@@ -208,7 +208,7 @@ namespace Logic
                 closedMap[currentVistedCellPos.x, currentVistedCellPos.y] = true;
 
                 // The count of pops is what MAX_ITERATIONS limits, not the number of cells.
-                float? distance = distanceMap[currentVistedCellPos.x, currentVistedCellPos.y];
+                float distance = distanceMap[currentVistedCellPos.x, currentVistedCellPos.y];
 
                 // Iterate over all neighbors of the cell
                 for (byte nIdx = 0; nIdx < 8; nIdx++)
@@ -234,12 +234,12 @@ namespace Logic
                     {
                         // If neighbor index is even, it is a cardinal direction (N, E, S, W)
 
-                        float tempDistance = distance.Value + 1;
+                        float tempDistance = distance + 1;
 
                         // If new distance to neighbor is less, update
                         if (tempDistance < distanceMap[nPos.x, nPos.y])
                         {
-                            flowFieldBuffer[nPos.x, nPos.y] = (byte)nIdx;
+                            flowFieldBuffer[nPos.x, nPos.y] = nIdx;
                             distanceMap[nPos.x, nPos.y] = tempDistance;
                             to_visit.Add(nPos);
                         }
@@ -247,7 +247,7 @@ namespace Logic
                     else
                     {
 
-                        float tempDistance = distance.Value + 1.4142135f;
+                        float tempDistance = distance + 1.4142135f;
 
                         //schauen ob möglich neigbouors sind die wir besuchen können dd.h. kein collider
                         if (tempDistance < distanceMap[nPos.x, nPos.y])
@@ -283,27 +283,27 @@ namespace Logic
             else if (placedBuildingsPositions.Count == 0)
             {
                 //wenn man ein haus abxreißt
-                for (int y = 0; y < width; y++)
+                for (int x = 0; x < width; x++)
                 {
-                    for (int x = 0; x < height; x++)
+                    for (int y = 0; y < height; y++)
                     {
-                        flowFieldBufferVector2[y, x] = new Vector2(0, 0);
+                        flowFieldBufferVector2[x, y] = new Vector2(0, 0);
                     }
                 }
             }
             else
             {
                 // We resume iterating over the map and calculate the Direction the Enemy should be walking by finding the neighbor with the lowest distance.
-                for (int y = 0; y < width; y++)
+                for (int x = 0; x < width; x++)
                 {
-                    for (int x = 0; x < height; x++)
+                    for (int y = 0; y < height; y++)
                     {
                         // Stored index points from the parent to this cell; adding 4 reverses it
                         // so the vector points toward the building. A cell the search never
                         // reached has no way there and gets a zero vector.
-                        int reversedIdx = (flowFieldBuffer[y, x] + ((8 + 4) % 8)) % 8;
-                        flowFieldBufferVector2[y, x] = (Vector2)neighborList[reversedIdx];
-                        flowFieldBufferVector2[y, x] = distanceMap[y, x] == float.MaxValue ? Vector2.zero : flowFieldBufferVector2[y, x].normalized;
+                        int reversedIdx = (flowFieldBuffer[x, y] + 4) % 8;
+                        flowFieldBufferVector2[x, y] = neighborList[reversedIdx];
+                        flowFieldBufferVector2[x, y] = distanceMap[x, y] == float.MaxValue ? Vector2.zero : flowFieldBufferVector2[x, y].normalized;
                     }
                 }
 
