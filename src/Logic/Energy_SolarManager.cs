@@ -180,11 +180,11 @@ public class Energy_SolarManager : ISaveable_Game
         var xThisCell = idxX * OFFSET_X;
         var yThisCell = idxY * OFFSET_Y;
 
-        var overhand = idxX / CHUNK_SIDE_LENGTH;
-        var xThisChunk = xThisCell + overhand * OFFSET_CHUNK_X;
+        var chunksBeforeX = idxX / CHUNK_SIDE_LENGTH;
+        var xThisChunk = xThisCell + chunksBeforeX * OFFSET_CHUNK_X;
 
-        var overhand2 = idxY / CHUNK_SIDE_LENGTH;
-        var yThisChunk = yThisCell + overhand2 * OFFSET_CHUNK_Y;
+        var chunksBeforeY = idxY / CHUNK_SIDE_LENGTH;
+        var yThisChunk = yThisCell + chunksBeforeY * OFFSET_CHUNK_Y;
 
 
         return new Vector2(xThisChunk, yThisChunk);
@@ -224,10 +224,10 @@ public class Energy_SolarManager : ISaveable_Game
             var nextMatsIdx = allModelMats.Count;
 
 
-            var chunkIDX = nextMatsIdx / CELLS_PER_CHUNK;
-            var inChunkIdx = nextMatsIdx - chunkIDX * CELLS_PER_CHUNK;
+            var chunkNr = nextMatsIdx / CELLS_PER_CHUNK;
+            var inChunkIdx = nextMatsIdx - chunkNr * CELLS_PER_CHUNK;
             var cellIdx = GetVector2FromIndex(inChunkIdx);
-            var chunkIdx = GetVector2FromIndex(chunkIDX);
+            var chunkIdx = GetVector2FromIndex(chunkNr);
 
 
             cellIdx.x *= OFFSET_X;
