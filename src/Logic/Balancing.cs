@@ -67,10 +67,9 @@ namespace Logic
                     brigCristallIdx = brigCristallIdx >= spawnChunkRows.GetLength(0) ? spawnChunkRows.GetLength(0) - 1 : brigCristallIdx;
                     // Chunk rows are 10 cells high; row {4, 5} spans y 40 up to (5 + 1) * 10 = 60,
                     // across the full flow-field width.
-                    Get.Rectangle rect = new Get.Rectangle(
+                    return new Get.Rectangle(
                         0, spawnChunkRows[brigCristallIdx, 0] * FogChunkManager.CHUNK_SIZE,
                         flowFieldManager.width, (spawnChunkRows[brigCristallIdx, 1] + 1) * FogChunkManager.CHUNK_SIZE);
-                    return rect;
                 }
             }
 
@@ -245,8 +244,7 @@ namespace Logic
                     ProductionTimeAndAmmount(sobj, currentFarmCount + 1, out var productionTime, out var productionAmmount);
                     // The rate is scaled by 2^(count / 20), so the price doubles every 20 farms on
                     // top of the rate.
-                    double val = Math.Ceiling(productionAmmount / productionTime * factor * Math.Pow(2, currentFarmCount / 20d));
-                    return val;
+                    return Math.Ceiling(productionAmmount / productionTime * factor * Math.Pow(2, currentFarmCount / 20d));
                 }
             }
 
