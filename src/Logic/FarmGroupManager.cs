@@ -27,13 +27,13 @@ namespace Logic
 			float currentPosX = 0;
 			for (int i = 0; i < farmGroups.Length; i++)
 			{
-				var b = prefabManager.GetFarm(i);
+				var sobj = prefabManager.GetFarm(i);
 				// Width covers RowSize minus one spacings plus both paddings; for example paddings
 				// 1 and 1, spacing 2 and RowSize 5 give a width of 10.
-				float width = b.paddingLeft + (b.ArrayOffset.y * (b.RowSize - 1)) + b.paddingRight;
+				float width = sobj.paddingLeft + (sobj.ArrayOffset.y * (sobj.RowSize - 1)) + sobj.paddingRight;
 				var rect = new Get.Rectangle(FARM_POSITION_Y, currentPosX, FARM_POSITION_Y + RECT_HEIGHT, currentPosX + width);
 
-				farmGroups[i] = new FarmGroup(inventar, b, i, mainUi, inputSheet, rect, prefabManager,questManager);
+				farmGroups[i] = new FarmGroup(inventar, sobj, i, mainUi, inputSheet, rect, prefabManager,questManager);
 				// Groups are laid out next to each other without gaps in index order.
 				currentPosX += width;
 			}
