@@ -38,16 +38,16 @@ namespace Logic
 
                 public static double HP(int iterationsIdx, SO.Enemy sobj)
                 {
-                    // Scales by 1e18 per iteration and then by scrapMetalToMetalFactor (10), so
+                    // Scales by 1e18 per iteration and then by EnemyHpMulti (10), so
                     // iteration 0 with multiplier 3 gives 30 HP.
-                    return (Math.Pow(1e18, iterationsIdx) * sobj.InitialHpMuliplayer) * scrapMetalToMetalFactor;
+                    return (Math.Pow(1e18, iterationsIdx) * sobj.InitialHpMuliplayer) * EnemyHpMulti;
                 }
 
                 /// <summary>
                 /// Each row holds a first and a last spawn chunk row for one index; rows must stay
                 /// ordered by index.
                 /// </summary>
-                static readonly int[,] xSpawnChunks = new int[,] {
+                static readonly int[,] spawnChunkRows = new int[,] {
                     { 2, 2 },
                     { 4, 5 },
                     { 6, 9 },
@@ -58,19 +58,18 @@ namespace Logic
                 {
                     // Indices past the table are clamped to the last row, so higher values reuse
                     // the final spawn band.
-                    brigCristallIdx = brigCristallIdx >= xSpawnChunks.GetLength(0) ? xSpawnChunks.GetLength(0) - 1 : brigCristallIdx;
-                    return xSpawnChunks[brigCristallIdx, 0];
+                    brigCristallIdx = brigCristallIdx >= spawnChunkRows.GetLength(0) ? spawnChunkRows.GetLength(0) - 1 : brigCristallIdx;
+                    return spawnChunkRows[brigCristallIdx, 0];
                 }
 
                 public static Get.Rectangle GetSpawnRect(int brigCristallIdx, FlowFieldManager flowFieldManager)
                 {
-                    brigCristallIdx = brigCristallIdx >= xSpawnChunks.GetLength(0) ? xSpawnChunks.GetLength(0) - 1 : brigCristallIdx;
+                    brigCristallIdx = brigCristallIdx >= spawnChunkRows.GetLength(0) ? spawnChunkRows.GetLength(0) - 1 : brigCristallIdx;
                     // Chunk rows are 10 cells high; row {4, 5} spans y 40 up to (5 + 1) * 10 = 60,
                     // across the full flow-field width.
-                    Get.Rectangle rect = new Get.Rectangle(
-                        0, xSpawnChunks[brigCristallIdx, 0] * 10,
-                        flowFieldManager.width, (xSpawnChunks[brigCristallIdx, 1] + 1) * 10);
-                    return rect;
+                    return new Get.Rectangle(
+                        0, spawnChunkRows[brigCristallIdx, 0] * FogChunkManager.CHUNK_SIZE,
+                        flowFieldManager.width, (spawnChunkRows[brigCristallIdx, 1] + 1) * FogChunkManager.CHUNK_SIZE);
                 }
             }
 
@@ -161,7 +160,7 @@ namespace Logic
                     var factor = 0.02f;
                     // 2% of max energy plus a flat 10, e.g. level 1 gives ceil(100 * 0.02) + 10 =
                     // 12.
-                    return Math.Ceiling(MaxEnergy(currentLvl) * factor) + scrapMetalToMetalFactor;
+                    return Math.Ceiling(MaxEnergy(currentLvl) * factor) + 10;
                 }
                 public static double EnergyConsumption(int lvlOfDependenceUpgrade, SO.Tower sobj) => sobj.EnergyConsuptionMultiplayer * (Math.Pow(2, lvlOfDependenceUpgrade - 1)) * 0.13f;
 
@@ -245,8 +244,7 @@ namespace Logic
                     ProductionTimeAndAmmount(sobj, currentFarmCount + 1, out var productionTime, out var productionAmmount);
                     // The rate is scaled by 2^(count / 20), so the price doubles every 20 farms on
                     // top of the rate.
-                    double val = Math.Ceiling(productionAmmount / productionTime * factor * Math.Pow(2, currentFarmCount / 20d));
-                    return val;
+                    return Math.Ceiling(productionAmmount / productionTime * factor * Math.Pow(2, currentFarmCount / 20d));
                 }
             }
 

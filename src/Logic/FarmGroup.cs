@@ -105,7 +105,7 @@ namespace Logic
 			OutputCount = prAmmount;
 			// Matches the factor of 10 passed to the scrap metal take in TryStartFarming, giving
 			// ten scrap metal per metal.
-			InputCount = OutputCount * 10;
+			InputCount = OutputCount * Balancing.scrapMetalToMetalFactor;
 		}
 
 		public bool TryBuyFarm()
@@ -115,8 +115,8 @@ namespace Logic
 
 			// Offset 0 prices the next farm at the current FarmCount; the count is raised only
 			// after payment succeeds.
-			bool tbuy = inventar.TryTake(GetNextFarmPrice(0), Inventar.ResourceTyp.Metal);
-			if (tbuy)
+			bool bought = inventar.TryTake(GetNextFarmPrice(0), Inventar.ResourceTyp.Metal);
+			if (bought)
 			{
 				FarmCount++;
 				renderer.Refresh();
@@ -126,7 +126,7 @@ namespace Logic
 				questManager.OnBuyFarm(farmGroupIdx, FarmCount);
 
 			}
-			return tbuy;
+			return bought;
 		}
 		public bool CanByFarm()
 		{
@@ -162,7 +162,7 @@ namespace Logic
 			{
 				// Takes at most OutputCount metal worth of scrap; less scrap gives a partial
 				// batch, recorded as PercentageWorkload.
-				CurrentProductionOutputAmmount = inventar.TryTakeScrapMetalBasedOnMetalAcmount(OutputCount, 10);
+				CurrentProductionOutputAmmount = inventar.TryTakeScrapMetalBasedOnMetalAcmount(OutputCount, Balancing.scrapMetalToMetalFactor);
 
 				// Below 0.1 metal the cycle is not started and no timer runs, so an empty scrap
 				// store leaves the group idle.
@@ -256,7 +256,7 @@ namespace Logic
 			public void Refresh()
 			{
 				// Only the first 500 farms are drawn; further farms still count toward production.
-				long sliceCount = System.Math.Min((long)MAX_COUNT, farmGroup.FarmCount);
+				long sliceCount = System.Math.Min(MAX_COUNT, farmGroup.FarmCount);
 				matrixs = new Matrix4x4[sliceCount];
 				int r = 0;
 				int c = 0;
