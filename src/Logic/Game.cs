@@ -64,14 +64,14 @@ namespace Logic
                 // restarts the autosave countdown, so the next autosave does not follow straight
                 // after a manual save.
                 mainUi.EscMenu.MainOpenUi(() => {
-                    ey();
+                    Resume();
                 }, () => {
                     saveManager.SaveGame();
                     timeTillNextSave = SAVE_GAME_INTERVALL_DURATION;
                 });
             }
             if (isGamePaused)
-            { ey(); }
+            { Resume(); }
             else {
                 Pause();
             }
@@ -79,7 +79,7 @@ namespace Logic
         /// <summary>
         /// Resumes: closes every menu the pause may have opened and restarts the game timer.
         /// </summary>
-        private void ey()
+        private void Resume()
         {
             isGamePaused = false;
             mainUi.IngameSettings.CloseUi();
