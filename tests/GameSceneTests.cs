@@ -77,7 +77,7 @@ namespace Game.Tests
             Host.RunSeconds(5);
             NoExceptions();
             // The grass field holds more instances than one instanced draw takes; each frame draws them all.
-            var grass = (Matrix4x4[])Find<Master>().Get("gameManager").Get("game").Get("terrainManager").Get("gpuInstancingHandlers_Grass").Get("mats");
+            var grass = (Matrix4x4[])Find<Master>().Get("gameManager").Get("game").Get("terrainDecoManager").Get("gpuInstancingHandlers_Grass").Get("mats");
             long drawn = Graphics.DrawnInstances;
             Host.Frame();
             Assert.True(grass.Length > 1023 && Graphics.DrawnInstances - drawn >= grass.Length, $"{grass.Length} grass instances");

@@ -14,7 +14,7 @@ namespace Logic
         private InputSheet inputSheet;
         Camera cam;
         bool isGamePaused = false;
-        private TerrainDecoManager terrainManager;
+        private TerrainDecoManager terrainDecoManager;
         private readonly MainUI mainUi;
         private readonly SaveManager_Game saveManager;
 
@@ -36,7 +36,7 @@ namespace Logic
             
             towerDefence = new TowerDefence(inputHandler, prefabManager, inputSheet, this.cam, mainUi, particleManager, soundManager, settingsManager);
             
-            terrainManager = new TerrainDecoManager(this.cam, prefabManager);
+            terrainDecoManager = new TerrainDecoManager(this.cam, prefabManager);
             this.mainUi = mainUi;
 
             this.saveManager = saveManager;
@@ -105,7 +105,7 @@ namespace Logic
         public void UpdateRendering()
         {
             towerDefence.UpdateRendering();
-            terrainManager.UpdateRendering();
+            terrainDecoManager.UpdateRendering();
         }
 
         public void Dispose()
