@@ -60,8 +60,7 @@ public class GameTimer : ISaveable_Game
         var elapsedTime = GetElapsedTime();
         double totalMin = elapsedTime.TotalMinutes;
         // Minutes are not wrapped at 60. Example: 75 min 3 s 40 ms gives "75:03  040".
-        string format = string.Format("{0:D2}:{1:D2}  {2:D3}", (int)totalMin, elapsedTime.Seconds, elapsedTime.Milliseconds);
-        return format;
+        return string.Format("{0:D2}:{1:D2}  {2:D3}", (int)totalMin, elapsedTime.Seconds, elapsedTime.Milliseconds);
 
 
 
