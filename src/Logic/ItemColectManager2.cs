@@ -27,21 +27,21 @@ namespace Logic
 
         public void SpawnGold_multipleIcons(Vector3 position, double ammount, int iconCount = 1)
         {
-            void SpawnGold(Vector3 c, double d)
+            void SpawnGold(Vector3 iconPosition, double iconAmount)
             {
-                SpawnItem(towerDefence.mainUi.prefabManager.texture_icon_gold, c, () =>
+                SpawnItem(towerDefence.mainUi.prefabManager.texture_icon_gold, iconPosition, () =>
                 {
-                    towerDefence.inventar.AddResourceAmount(d, Inventar.ResourceTyp.Gold);
+                    towerDefence.inventar.AddResourceAmount(iconAmount, Inventar.ResourceTyp.Gold);
                     towerDefence.soundManager.PlaySound(SoundManager.SoundType.ColectGold);
                 });
             }
 
             // Splits the amount evenly across the icons. Example: 100 gold with 4 icons gives 25
             // per icon. An iconCount of 0 spawns nothing.
-            var i = ammount / iconCount;
+            var amountPerIcon = ammount / iconCount;
             for (int j = 0; j < iconCount; j++)
             {
-                SpawnGold(position, i);
+                SpawnGold(position, amountPerIcon);
             }
         }
 
@@ -67,8 +67,8 @@ namespace Logic
 
         private void SpawnItem(Texture texture, Vector3 wordPos, Action mianAction)
         {
-            var i = new Item(texture, wordPos, towerDefence.mainUi.prefabManager.RectTrans_itemColectPoint.position, mianAction, towerDefence);
-            currentItems.Add(i);
+            var item = new Item(texture, wordPos, towerDefence.mainUi.prefabManager.RectTrans_itemColectPoint.position, mianAction, towerDefence);
+            currentItems.Add(item);
         }
 
         public void Update()
@@ -92,7 +92,7 @@ namespace Logic
             private Vector3 targetScreenPos;
             private Action mainAction;
             private TowerDefence towerDefence;
-            private bool mode;
+            private bool isIn2DPhase;
 
             private Item3D item3D;
             private Item2D item2D;
@@ -101,12 +101,12 @@ namespace Logic
 
             public Item(Texture texture, Vector3 wordPos, Vector3 targetScreenPos, Action mainAction, TowerDefence towerDefence)
             {
-                var i = new GameObject("ItemRawImg");
-                i.transform.SetParent(towerDefence.mainUi.prefabManager.TransParent_ItemColector);
-                i.transform.localScale = Vector3.one;
-                rectTransform = i.AddComponent<RectTransform>();
-                var j=i.AddComponent<RawImage>();
-                j.texture = texture;
+                var obj = new GameObject("ItemRawImg");
+                obj.transform.SetParent(towerDefence.mainUi.prefabManager.TransParent_ItemColector);
+                obj.transform.localScale = Vector3.one;
+                rectTransform = obj.AddComponent<RectTransform>();
+                var rawImage=obj.AddComponent<RawImage>();
+                rawImage.texture = texture;
 
                 var cam = towerDefence.cam;
 
@@ -121,7 +121,7 @@ namespace Logic
 
             public bool Update(float dt)
             {
-                if (mode)
+                if (isIn2DPhase)
                 {
                     return item2D.Update(dt);
                 }
@@ -134,7 +134,7 @@ namespace Logic
 
             private void On_From3DTo2D(Vector3 currentPos)
             {
-                mode = true;
+                isIn2DPhase = true;
                 item2D = new Item2D(currentPos, targetScreenPos, rectTransform, On_ItemTouchesTarget, towerDefence.cam);
             }
 
