@@ -139,10 +139,10 @@ namespace Logic
                 // same length within a frame.
                 int count = enemyManager.enemys?.Length ?? 0;
 
-                foreach (PlacabledObject env in placableObjectManager.gridControler.ActivGrid.placedObjects)
+                foreach (PlacabledObject placedObj in placableObjectManager.gridControler.ActivGrid.placedObjects)
                 {
 
-                    if (env is Building building)
+                    if (placedObj is Building building)
                     {
                         // Every building takes a slot, alive or not, so count matches the number
                         // of buildings.
