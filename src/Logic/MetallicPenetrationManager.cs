@@ -64,11 +64,11 @@ namespace Logic
         /// </summary>
         public void OnDestroyBuilding(Building building)
         {
-            var t = building as Tower;
+            var tower = building as Tower;
 
-            if (t != null)
+            if (tower != null)
             {
-                if (t.CanShootAgainstMetallicUnits)
+                if (tower.CanShootAgainstMetallicUnits)
                 {
                     TotalCount--;
                 }
