@@ -63,7 +63,7 @@ namespace Logic
             if (status >= Status.BuyFirstBuilding)
             {
                 var isNexusUndTowerPlaced = placableObjectManager.IsNexusAndMinOneTowerPlacedDown;
-                var isFirstTowerUndNexusAragendUndEngrieZwischen_0_100_liegt = placableObjectManager.DoseFirstTowerHaseAtLeest99Energy;
+                var hasFirstTowerAtLeast99Energy = placableObjectManager.DoseFirstTowerHaseAtLeest99Energy;
 
                 int towerCount = buildingManager.BoughtTowersCount;
                 if (towerCount == 0)
@@ -87,11 +87,11 @@ namespace Logic
                 {
                     Setatus(Status.PlaceNexusOrTower);
                 }
-                else if (isNexusUndTowerPlaced && !isFirstTowerUndNexusAragendUndEngrieZwischen_0_100_liegt && waveManager.status is not WaveManager.StatusTyp.Active)
+                else if (isNexusUndTowerPlaced && !hasFirstTowerAtLeast99Energy && waveManager.status is not WaveManager.StatusTyp.Active)
                 {
                     Setatus(Status.WaitTillTowerHasEnergy);
                 }
-                else if (waveManager.status is not WaveManager.StatusTyp.Active && isFirstTowerUndNexusAragendUndEngrieZwischen_0_100_liegt)
+                else if (waveManager.status is not WaveManager.StatusTyp.Active && hasFirstTowerAtLeast99Energy)
                 {
                     Setatus(Status.End);
                 }
