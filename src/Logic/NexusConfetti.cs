@@ -28,7 +28,7 @@ namespace Logic
 
         IEnumerator AnimationSequence()
         {
-            for (int I = 0; I < 5; I++)
+            for (int burst = 0; burst < 5; burst++)
             {
                 // The gap between two systems in a burst. For example, 6 systems give 0.05 s each.
                 // An empty array gives infinity, but then the while loop never runs.
