@@ -273,7 +273,7 @@ namespace Logic
         /// <summary>
         /// Five waves per level, both counted from 1. Example: wave 2 of level 2 gives 1 + 1*5 = 6.
         /// </summary>
-        public int GetCurrentWaveAndLvlIdx => towerDefence.waveManager.Wave - 1 + (towerDefence.waveManager.Level - 1) * 5;
+        public int GetCurrentWaveAndLvlIdx => towerDefence.waveManager.Wave - 1 + (towerDefence.waveManager.Level - 1) * WaveManager.WAVE_COUNT;
 
 
 
