@@ -143,10 +143,10 @@ namespace Logic
             int height = placableObjectManager.gridControler.Height;
             bool[,] map = new bool[width, height];
 
-            void FreeRect(int x, int y, int w, int q)
+            void FreeRect(int x, int y, int w, int h)
             {
                 for (int i = x; i < x + w; i++)
-                    for (int j = y; j < y + q; j++)
+                    for (int j = y; j < y + h; j++)
                         map[i, j] = false;
             }
 
