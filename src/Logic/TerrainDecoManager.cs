@@ -89,7 +89,7 @@ namespace Logic
 		{
 			// A random noise offset per decoration type gives each type a different patch pattern.
 			var offset = new Vector2((float)rand.NextDouble() * 10000, (float)rand.NextDouble() * 10000);
-			var retu = new System.Collections.Generic.List<Vector3>();
+			var points = new System.Collections.Generic.List<Vector3>();
 
 			// Attempt cap: if the noise test and no-grass zones reject most points, fewer than
 			// count points may be returned.
@@ -98,14 +98,14 @@ namespace Logic
 				var pos = GetRandomGrassPoint(rand,offset);
 				if (pos != null)
 				{
-					retu.Add(Get.Vector.v2_to_v3(pos.Value));
-					if (retu.Count == count)
+					points.Add(Get.Vector.v2_to_v3(pos.Value));
+					if (points.Count == count)
 					{
 						break;
 					}
 				}
 			}
-			return retu;
+			return points;
 		}
 		bool IstGrassPosErlaubt(Vector2 pos)
 		{
