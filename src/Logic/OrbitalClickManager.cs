@@ -22,10 +22,7 @@ namespace Logic
         readonly EnemyManager enemyManager;
         readonly ParticleManager particleManager;
         readonly WaveManager waveManager;
-        /// <summary>
-        /// Here t is the missile transform and b records whether it has already detonated.
-        /// </summary>
-        List<(Transform t, bool b)> currentRockets = new List<(Transform t, bool b)>();
+        List<(Transform trans, bool isDetonated)> currentRockets = new List<(Transform trans, bool isDetonated)>();
 
         public OrbitalClickManager(InputSheet inputSheet, PrefabManager prefabManager, EnemyManager enemyManager, ParticleManager particleManager, WaveManager waveManager)
         {
@@ -60,7 +57,7 @@ namespace Logic
         {
             foreach (var item in currentRockets)
             {
-                prefabManager.Pool_OrbitalClick_Rakete.GiveBackObj(item.t);
+                prefabManager.Pool_OrbitalClick_Rakete.GiveBackObj(item.trans);
             }
             currentRockets.Clear();
             // Unsubscribes so that a disposed manager no longer reacts to clicks.
@@ -74,13 +71,13 @@ namespace Logic
             // Runs backwards so that RemoveAt does not skip the next entry.
             for (int i = currentRockets.Count - 1; i >= 0; i--)
             {
-                Transform trans = currentRockets[i].t;
+                Transform trans = currentRockets[i].trans;
                 trans.position += new Vector3(0, -20, 0) * Time.deltaTime;
                 if (trans.position.y <= 0.2f)
                 {
                     // The flag makes sure the missile detonates only once. It keeps falling
                     // afterwards until it is below y = -100.
-                    if (!currentRockets[i].b)
+                    if (!currentRockets[i].isDetonated)
                     {
                         Detonate(trans);
                         currentRockets[i] = (trans, true);
