@@ -95,9 +95,8 @@ namespace Logic
         {
             enemyManager.enemyFinder.AreaDemage(Get.Vector.v3_to_v2(t.position), RADIUS, DEMAGE, 3f, true, true);
             Vector3 pos = t.position;
-            // Sets the particle spawn height to BLOCK_TIME, which is 0.1, so the effect sits just
-            // above the ground.
-            pos.y = BLOCK_TIME;
+            // Sets the particle spawn height to 0.1, so the effect sits just above the ground.
+            pos.y = 0.1f;
             particleManager.Spawn_explosion_peng(pos, 5);
             particleManager.Spawn_explosion_sparks(pos, 2);
         }
