@@ -14,7 +14,7 @@ namespace Logic
         private InputSheet inputSheet;
         Camera cam;
         bool isGamePaused = false;
-        private TerrainDecoManager terrainManager;
+        private TerrainDecoManager terrainDecoManager;
         private readonly MainUI mainUi;
         private readonly SaveManager_Game saveManager;
 
@@ -36,7 +36,7 @@ namespace Logic
             
             towerDefence = new TowerDefence(inputHandler, prefabManager, inputSheet, this.cam, mainUi, particleManager, soundManager, settingsManager);
             
-            terrainManager = new TerrainDecoManager(this.cam, prefabManager);
+            terrainDecoManager = new TerrainDecoManager(this.cam, prefabManager);
             this.mainUi = mainUi;
 
             this.saveManager = saveManager;
@@ -64,14 +64,14 @@ namespace Logic
                 // restarts the autosave countdown, so the next autosave does not follow straight
                 // after a manual save.
                 mainUi.EscMenu.MainOpenUi(() => {
-                    ey();
+                    Resume();
                 }, () => {
                     saveManager.SaveGame();
                     timeTillNextSave = SAVE_GAME_INTERVALL_DURATION;
                 });
             }
             if (isGamePaused)
-            { ey(); }
+            { Resume(); }
             else {
                 Pause();
             }
@@ -79,7 +79,7 @@ namespace Logic
         /// <summary>
         /// Resumes: closes every menu the pause may have opened and restarts the game timer.
         /// </summary>
-        private void ey()
+        private void Resume()
         {
             isGamePaused = false;
             mainUi.IngameSettings.CloseUi();
@@ -105,7 +105,7 @@ namespace Logic
         public void UpdateRendering()
         {
             towerDefence.UpdateRendering();
-            terrainManager.UpdateRendering();
+            terrainDecoManager.UpdateRendering();
         }
 
         public void Dispose()
