@@ -26,7 +26,7 @@ namespace Logic.Towers
         private float timerTillNextShot;
 
         private float range;
-        private float rangeSqrt;
+        private float rangeSqr;
         private float bombStartSpeed;
 
         private double demage;
@@ -100,7 +100,7 @@ namespace Logic.Towers
         private void RecalculateUpgrades()
         {
             range = Balancing.TowerDefece.Tower.Range(Level_Range, Sobj);
-            rangeSqrt = range * range;
+            rangeSqr = range * range;
             bombStartSpeed = (float)flugbahnMath.BerechneStartSpeed(SPAWNHIGHT, range);
 
             reloadSpeed = Balancing.TowerDefece.Tower.RelaodSpeed(Level_ReloadSpeed, Sobj);
@@ -300,7 +300,7 @@ namespace Logic.Towers
                 // true. Targets that die or leave range are replaced.
                 ref var t = ref enemyManager.enemys[targetEnemyIdx];
                 var distSqare = Vector2.SqrMagnitude(new Vector2(transform.position.x, transform.position.z) - t.position);
-                if (!t.isAlive || distSqare >= rangeSqrt)
+                if (!t.isAlive || distSqare >= rangeSqr)
                 {
                     FindNewTarget();
                 }

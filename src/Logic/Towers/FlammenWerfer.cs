@@ -18,7 +18,7 @@ namespace Logic.Towers
         private System.Action stopSound_action;
         private double demage;
         protected int targetEnemyIdx;
-        private float rangeSqrt;
+        private float rangeSqr;
 
         private List<(Transform, float)> transColiderPoints = new List<(Transform, float)>();
 
@@ -41,7 +41,7 @@ namespace Logic.Towers
 
             // Range comes straight from the config and is never upgraded, so it is computed only
             // once here.
-            rangeSqrt = Sobj.Range * Sobj.Range;
+            rangeSqr = Sobj.Range * Sobj.Range;
 
             ReloadColiderPoints();
             flammenwerferAnimation = GetComponent<FlammenwerferAnimation>();
@@ -115,7 +115,7 @@ namespace Logic.Towers
             {
                 ref var t = ref enemyManager.enemys[targetEnemyIdx];
                 var distSqare = Vector2.SqrMagnitude(new Vector2(transform.position.x, transform.position.z) - t.position);
-                if (!t.isAlive || distSqare >= rangeSqrt)
+                if (!t.isAlive || distSqare >= rangeSqr)
                 {
                     StopShootingAnimationAndSound();
                     FindNewTarget();

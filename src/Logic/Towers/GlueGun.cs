@@ -15,7 +15,7 @@ namespace Logic.Towers
         private float timerTillNextShot;
 
         private float range;
-        private float rangeSqrt;
+        private float rangeSqr;
         private float slowTimer;
 
         protected int targetEnemyIdx;
@@ -72,7 +72,7 @@ namespace Logic.Towers
         private void RecalculateUpgrades()
         {
             range = Balancing.TowerDefece.Tower.Range(Level_Range, Sobj);
-            rangeSqrt = range * range;
+            rangeSqr = range * range;
 
             ReloadSpeed = Balancing.TowerDefece.Tower.RelaodSpeed(Level_ReloadSpeed, Sobj);
 
@@ -142,7 +142,7 @@ namespace Logic.Towers
                 var distSqare = Vector2.SqrMagnitude(new Vector2(transform.position.x, transform.position.z) - t.position);
                 // Leaves a target that is already slowed so the shot is not wasted, and moves on
                 // to an unslowed enemy.
-                if (!t.isAlive || distSqare >= rangeSqrt || t.slowTimer > 0)
+                if (!t.isAlive || distSqare >= rangeSqr || t.slowTimer > 0)
                 {
                     FindNewTarget();
                 }

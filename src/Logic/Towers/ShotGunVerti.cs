@@ -17,7 +17,7 @@ namespace Logic.Towers
         /// <summary>
         /// Holds the squared range, so distance checks can skip the square root.
         /// </summary>
-        private float rangeSqrt;
+        private float rangeSqr;
         private double demage;
         private float reloadSpeed;
 
@@ -46,7 +46,7 @@ namespace Logic.Towers
             base.MyInit();
             RecalculateUpgrades();
             // Range does not change with upgrades, so the square is worked out once here.
-            rangeSqrt = Sobj.Range * Sobj.Range;
+            rangeSqr = Sobj.Range * Sobj.Range;
 
             shotGunVertiAnimationScript = GetComponent<ShotGunVertiAnimation>();
         }
@@ -123,7 +123,7 @@ namespace Logic.Towers
 
                 // A target leaves at exactly the range (>=), which matches the search circle in
                 // FindNewTarget.
-                if (!enemy.isAlive || sqrMagnitude >= rangeSqrt)
+                if (!enemy.isAlive || sqrMagnitude >= rangeSqr)
                 {
                     FindNewTarget();
                 }

@@ -12,7 +12,7 @@ namespace Logic.Towers
         private SmelterAnimation smelterAnimation;
 
         private float range;
-        private float rangeSqrt;
+        private float rangeSqr;
         private double demage;
         private float reloadSpeed;
 
@@ -60,7 +60,7 @@ namespace Logic.Towers
         private void RecalculateUpgrades()
         {
             range = Balancing.TowerDefece.Tower.Range(Level_Range, Sobj);
-            rangeSqrt = range * range;
+            rangeSqr = range * range;
             demage = Balancing.TowerDefece.Tower.Demage(Level_Demage, Sobj);
             demage *= upgradeManager.TowerDemageMultiplier;
             reloadSpeed = Balancing.TowerDefece.Tower.RelaodSpeed(Level_ReloadSpeed, Sobj);
@@ -105,7 +105,7 @@ namespace Logic.Towers
                 ref var enemy = ref enemyManager.enemys[targetEnemyIdx];
                 var sqrMagnitude = Vector2.SqrMagnitude(new Vector2(transform.position.x, transform.position.z) - (enemy.position));
 
-                if (!enemy.isAlive || sqrMagnitude >= rangeSqrt)
+                if (!enemy.isAlive || sqrMagnitude >= rangeSqr)
                 {
                     // Losing a target picks a new one at once, but the reload still has to pass
                     // before the beam fires again.

@@ -19,7 +19,7 @@ namespace Logic.Towers
         private float timerTillNextShot;
 
         private float range;
-        private float rangeSqrt;
+        private float rangeSqr;
         private double demage;
         private float reloadSpeed;
 
@@ -70,7 +70,7 @@ namespace Logic.Towers
             range = Tower.Range(Level_Range, Sobj);
             // The squared range is kept so target checks can compare squared distances without a
             // square root.
-            rangeSqrt = range * range;
+            rangeSqr = range * range;
             reloadSpeed = Tower.RelaodSpeed(Level_ReloadSpeed, Sobj);
             demage = Tower.Demage(Level_Demage, Sobj);
 
@@ -135,7 +135,7 @@ namespace Logic.Towers
                 float distOwn = Vector2.SqrMagnitude(towerPosition - enemy.position);
                 // A target that dies or leaves range is replaced in the same frame; FindNewTarget
                 // may return -1.
-                if (!enemy.isAlive || distOwn >= rangeSqrt)
+                if (!enemy.isAlive || distOwn >= rangeSqr)
                 {
                     FindNewTarget();
                 }
