@@ -20,7 +20,7 @@ namespace Logic.Towers
         /// <summary>Wie lamge beanspruht das gesammte scheissen in prozent zur ReloadSpeed</summary>
         private const float SHOOT_DURATION_PRO = 0.3f;
         private const float SPAWNHIGHT = 0.965f;
-        private FlugbahnMath flugbahnMath = new FlugbahnMath(15);
+        private FlugbahnMath flugbahnMath = new FlugbahnMath(CracklerBomberBulletManager.GRAVITY);
         private System.Random rand = new System.Random();
 
         private float timerTillNextShot;
