@@ -132,10 +132,10 @@ namespace Logic.Towers
                 Vector2 towerPosition = new Vector2(transform.position.x, transform.position.z);
                 // Distances are taken on the ground plane, using the tower's world x and z against
                 // the enemy's 2D position.
-                float distOwn = Vector2.SqrMagnitude(towerPosition - enemy.position);
+                float distSqare = Vector2.SqrMagnitude(towerPosition - enemy.position);
                 // A target that dies or leaves range is replaced in the same frame; FindNewTarget
                 // may return -1.
-                if (!enemy.isAlive || distOwn >= rangeSqr)
+                if (!enemy.isAlive || distSqare >= rangeSqr)
                 {
                     FindNewTarget();
                 }
@@ -231,9 +231,7 @@ namespace Logic.Towers
 
         public double GetUpgradeDemagePrice(int lvlOffset = 0)
         {
-            double d = Tower.PriceDemage(Level_Demage + lvlOffset, Sobj);
-
-            return d;
+            return Tower.PriceDemage(Level_Demage + lvlOffset, Sobj);
         }
 
         /// <summary>
@@ -242,9 +240,7 @@ namespace Logic.Towers
         /// </summary>
         public double GetDemage(int lvlOffset = 0)
         {
-            double d = Tower.Demage(Level_Demage + lvlOffset, Sobj);
-
-            return d * upgradeManager.TowerDemageMultiplier;
+            return Tower.Demage(Level_Demage + lvlOffset, Sobj) * upgradeManager.TowerDemageMultiplier;
         }
 
 
