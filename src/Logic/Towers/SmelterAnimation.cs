@@ -95,12 +95,12 @@ namespace Logic.Towers
             // local space.
             transBeamParent.LookAt(endPos);
 
-            Vector3 a = cam.transform.position - endPos;
-            Vector3 b = transBeamParent.InverseTransformDirection(a);
+            Vector3 toCam = cam.transform.position - endPos;
+            Vector3 toCamLocal = transBeamParent.InverseTransformDirection(toCam);
 
             // Rolls the beam around its own axis toward the camera so the flat quad stays visible
             // from the view direction.
-            float w = Mathf.Atan2(b.x, b.y);
+            float w = Mathf.Atan2(toCamLocal.x, toCamLocal.y);
 
             transBeam.localEulerAngles = new Vector3(0, 0, -w * Mathf.Rad2Deg);
         }
