@@ -181,8 +181,8 @@ namespace Logic.Towers
             }
 
             // The weight's height runs from 0 at progress 0 to 0.55 at progress 1.
-            float zOffset = Mathf.Lerp(0f, 0.55f, proHeightClamped);
-            transformGewicht.transform.localPosition = new Vector3(0, zOffset, 0);
+            float yOffset = Mathf.Lerp(0f, 0.55f, proHeightClamped);
+            transformGewicht.transform.localPosition = new Vector3(0, yOffset, 0);
         }
 
         public bool TryUpgradeDemage()
