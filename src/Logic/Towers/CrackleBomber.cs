@@ -159,7 +159,7 @@ namespace Logic.Towers
 
 
                 // Runs once per salvo. It records the barrel angle at the first salvo frame and
-                // makes the barrel kick up by 10 degrees during the salvo.
+                // turns the barrel 10 degrees further down (positive X) during the salvo.
                 if (!xRotationData.isShootingReseted)
                 {
                     xRotationData.isShootingReseted = true;
