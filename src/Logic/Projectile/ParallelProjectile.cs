@@ -239,7 +239,7 @@ namespace Logic.Projectile
         }
 
 
-        /// <returns> gibt null zurück, wenn der pfeil nicht den boden erreicht, ansonsten den punkt, wo er den boden trifft</returns>
+        /// <returns> gibt null zurück, wenn der pfeil bereits am boden liegt, ansonsten targetPos oder, wenn der schritt den boden kreuzt, den punkt, wo er den boden trifft</returns>
         private static Vector3? CalculateMoveTo_Ground(Vector3 currentPos, Vector3 targetPos)
         {
             // At or below 0.001 height it counts as landed; this also stops endless intersection
