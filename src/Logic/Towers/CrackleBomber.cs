@@ -20,13 +20,13 @@ namespace Logic.Towers
         /// <summary>Wie lamge beanspruht das gesammte scheissen in prozent zur ReloadSpeed</summary>
         private const float SHOOT_DURATION_PRO = 0.3f;
         private const float SPAWNHIGHT = 0.965f;
-        private FlugbahnMath flugbahnMath = new FlugbahnMath(15);
+        private FlugbahnMath flugbahnMath = new FlugbahnMath(CracklerBomberBulletManager.GRAVITY);
         private System.Random rand = new System.Random();
 
         private float timerTillNextShot;
 
         private float range;
-        private float rangeSqrt;
+        private float rangeSqr;
         private float bombStartSpeed;
 
         private double demage;
@@ -100,7 +100,7 @@ namespace Logic.Towers
         private void RecalculateUpgrades()
         {
             range = Balancing.TowerDefece.Tower.Range(Level_Range, Sobj);
-            rangeSqrt = range * range;
+            rangeSqr = range * range;
             bombStartSpeed = (float)flugbahnMath.BerechneStartSpeed(SPAWNHIGHT, range);
 
             reloadSpeed = Balancing.TowerDefece.Tower.RelaodSpeed(Level_ReloadSpeed, Sobj);
@@ -159,7 +159,7 @@ namespace Logic.Towers
 
 
                 // Runs once per salvo. It records the barrel angle at the first salvo frame and
-                // makes the barrel kick up by 10 degrees during the salvo.
+                // turns the barrel 10 degrees further down (positive X) during the salvo.
                 if (!xRotationData.isShootingReseted)
                 {
                     xRotationData.isShootingReseted = true;
@@ -300,7 +300,7 @@ namespace Logic.Towers
                 // true. Targets that die or leave range are replaced.
                 ref var t = ref enemyManager.enemys[targetEnemyIdx];
                 var distSqare = Vector2.SqrMagnitude(new Vector2(transform.position.x, transform.position.z) - t.position);
-                if (!t.isAlive || distSqare >= rangeSqrt)
+                if (!t.isAlive || distSqare >= rangeSqr)
                 {
                     FindNewTarget();
                 }
