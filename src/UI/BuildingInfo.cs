@@ -193,7 +193,7 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_Slow, true);
                 //Upgade slow
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeSlowPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeSlowPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 // While the cursor is over the upgrade button, the value shows a preview of the
                 // result after the purchase. At least one step is previewed, so with a stack count
@@ -201,7 +201,7 @@ namespace UI
                 // current value.
                 if (Get.UI.IsMouseOverRect(rtrans_btn_Slow))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_Slow.text = Sprache.LanguageManager.To.SlowDuration(tow.GetSlow(count));
                 txt_btn_Slow.text = priceTxt;
@@ -222,11 +222,11 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_HP, true);
                 //Upgade HP
-                towerDefence.stackBtnMananger.GetPrice(bui.GetUpgradeMaxHPPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(bui.GetUpgradeMaxHPPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_hp))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_hp.text = Sprache.LanguageManager.To.Hp(bui.GetMaxHp(count));
                 txt_btn_hp.text = priceTxt;
@@ -245,11 +245,11 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_RotationSpeed, true);
                 //Upgade RotationSpeed
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeRotationsSpeedPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeRotationsSpeedPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_RotationSpeed))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_RotationSpeed.text = Sprache.LanguageManager.To.RotationSpeed(tow.GetRotationsSpeed(count));
                 txt_btn_RotationSpeed.text = priceTxt;
@@ -268,11 +268,11 @@ namespace UI
                 Helerp_SetGamobj_active(objPannel_Demage, true);
                 //Upgade Demage
                 bool makesDemageInTime = (data as Tower).Sobj.MakesDemageOverTime;
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeDemagePrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeDemagePrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_Demage))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 // Duplicates the activation just above; the panel is already active at this point.
                 objPannel_Demage.SetActive(true);
@@ -292,11 +292,11 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_Range, true);
                 //Upgade Range
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeRangePrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeRangePrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_Range))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_Range.text = Sprache.LanguageManager.To.Range(tow.GetRange(count));
                 txt_btn_Range.text = priceTxt;
@@ -313,12 +313,12 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_ReloadTime, true);
                 //Upgade ReloadSpeed
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeReloadSpeedPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeReloadSpeedPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 //RELOAD
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_ReloadTime))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_ReloadTime.text = Sprache.LanguageManager.To.ReloadTime(tow.GetReloadSpeed(count));
                 txt_btn_ReloadTime.text = priceTxt;
@@ -337,11 +337,11 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_Bank, true);
                 //Upgade GoldAmount
-                towerDefence.stackBtnMananger.GetPrice(bank.GetUpgradeGoldAmountPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(bank.GetUpgradeGoldAmountPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if ( Get.UI.IsMouseOverRect(rtrans_btn_Bank_UpgradeGoldAmounty))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 txt_Bank_Lvl.text = Sprache.LanguageManager.To.Level(bank.Sobj.Level);
                 // Shows the gold amount including the hovered upgrade preview, highlighted like
@@ -365,11 +365,11 @@ namespace UI
             {
                 Helerp_SetGamobj_active(objPannel_Energy, true);
                 //Upgade MaxEnergy
-                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeMaxEnergyPrice, Inventar.ResourceTyp.Metal, out int price, out string priceTxt);
+                towerDefence.stackBtnMananger.GetPrice(tow.GetUpgradeMaxEnergyPrice, Inventar.ResourceTyp.Metal, out int amount, out string priceTxt);
                 int count = 0;
                 if (Get.UI.IsMouseOverRect(rtrans_btn_Battery))
                 {
-                    count = Mathf.Max(1, price);
+                    count = Mathf.Max(1, amount);
                 }
                 // The suffix is per second for towers that drain energy continuously and per shot
                 // otherwise, matching the consumption amount shown beside it.
