@@ -32,8 +32,7 @@ namespace UI
                 return; 
             }
             Tower = tower; 
-            SO.Tower taklic = tower.Sobj; 
-            Image.sprite = taklic.Icon;  
+            Image.sprite = tower.Sobj.Icon;  
         }
 
         private void Update()
