@@ -78,22 +78,22 @@ namespace UI
         {
             // Column 0 is relative wait time and column 1 is relative bar growth. Column 0 sums to
             // 71, so the first step waits 3/71 of the total duration.
-            int loadingStepCount = vlas.GetLength(0);
+            int loadingStepCount = loadingSteps.GetLength(0);
 
             float colunmSum1 = 0;
             float colunmSum2 = 0;
 
             for (int i = 0; i < loadingStepCount; i++)
             {
-                colunmSum1 += vlas[i, 0];
-                colunmSum2 += vlas[i, 1];
+                colunmSum1 += loadingSteps[i, 0];
+                colunmSum2 += loadingSteps[i, 1];
             }
 
 
             for (int i = 0; i < loadingStepCount; i++)
             {
-                vlas[i, 0] /= colunmSum1;
-                vlas[i, 1] /= colunmSum2;
+                loadingSteps[i, 0] /= colunmSum1;
+                loadingSteps[i, 1] /= colunmSum2;
             }
         }
 
@@ -133,12 +133,12 @@ namespace UI
         private IEnumerator SimulateLoading()
         {
             float pro = 0;
-            for (int i = 0; i < vlas.GetLength(0); i++)
+            for (int i = 0; i < loadingSteps.GetLength(0); i++)
             {
                 // The bar jumps before each wait; rounding is covered by the final SetBar(1).
-                pro += vlas[i, 1];
+                pro += loadingSteps[i, 1];
                 SetBar(pro);
-                yield return new WaitForSeconds( vlas[i, 0] *totailWaitDuration);
+                yield return new WaitForSeconds( loadingSteps[i, 0] *totailWaitDuration);
             }
             SetBar(1);
             // Waits one frame so the full bar is drawn before the switch.
@@ -147,7 +147,7 @@ namespace UI
             SceneSwitcher.Switch(_nextSceneTyp);
         }
 
-        private float[,] vlas = new float[,]
+        private float[,] loadingSteps = new float[,]
         {
             {3, 7},
             { 1, 4},
