@@ -111,8 +111,7 @@ namespace UI
                 imgKristallBang.transform.localScale = Vector3.one * animPro2;
 
                 // Halbtranparentes Bang
-                float animPro2InverstPow2 = 1 - aniPro;
-                imgKristallBang.color = new Color(1, 1, 1, animPro2InverstPow2 );
+                imgKristallBang.color = new Color(1, 1, 1, 1 - aniPro);
 
 
                 if (aniPro == 1)
