@@ -168,16 +168,16 @@ namespace UI
             txt_totalMs.text = $"{totalMinutes:D2}min {totalSeconds:D2}sec {remainingMilliseconds:D3}ms";
         }
 
-        private float r;
+        private float rotation;
         private void Update()
         {
             if (isOpen)
             {
                 // Turns the star background at 45 degrees per second while the panel is open.
                 // Taking the angle mod 360 keeps it small.
-                r += Time.deltaTime * 45;
-                r %= 360;
-                transBackgroundStern.localEulerAngles = new Vector3(0,0,-r);
+                rotation += Time.deltaTime * 45;
+                rotation %= 360;
+                transBackgroundStern.localEulerAngles = new Vector3(0,0,-rotation);
             }
         }
     }
