@@ -77,7 +77,7 @@ namespace UI
 
         void Refresh_txt_ConstructionTime()
         {
-            txt_ConstructionTime.text = Sprache.LanguageManager.To.Energy_Solar_GetConstructionTimeText(10f);
+            txt_ConstructionTime.text = Sprache.LanguageManager.To.Energy_Solar_GetConstructionTimeText(Energy_SolarManager.BUILD_TIME);
         }
 
         void UpdateBars()
