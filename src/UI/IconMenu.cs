@@ -56,7 +56,7 @@ namespace UI
             if (pannelIdx == 2) // die farmen
             {
                 // fetch target position
-                var trans = trans_CamTargetPos_Farm.position;
+                var targetPos = trans_CamTargetPos_Farm.position;
 
                 // check if a farmgroup has to be bought
                 if (!farmGroupManager.CanFarmGroupBeUnlocked(out var farmGroupIdx))
@@ -69,9 +69,9 @@ namespace UI
                     }
                 }
                 
-                trans.z = farmGroupManager.GetCamYPos(farmGroupIdx);
+                targetPos.z = farmGroupManager.GetCamYPos(farmGroupIdx);
                 // start movement animation
-                camControler.StartMovementAnimation(trans);
+                camControler.StartMovementAnimation(targetPos);
             }
             else if (pannelIdx == 3)
             {
