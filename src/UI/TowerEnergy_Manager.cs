@@ -110,17 +110,17 @@ namespace UI
 
 
 
-            TowerEnergy_TowerSlot[] sortedTowers = outputOrder.ToArray();
-            // Compares tower2 to tower1 for descending order, so the highest CurrentProEnergy
+            TowerEnergy_TowerSlot[] sortedSlots = outputOrder.ToArray();
+            // Compares slot2 to slot1 for descending order, so the highest CurrentProEnergy
             // comes first.
-            System.Array.Sort(sortedTowers, (tower1, tower2) => tower2.Tower.CurrentProEnergy.CompareTo(tower1.Tower.CurrentProEnergy));
+            System.Array.Sort(sortedSlots, (slot1, slot2) => slot2.Tower.CurrentProEnergy.CompareTo(slot1.Tower.CurrentProEnergy));
 
 
 
 
 
             // ElemPerRowCount must be above zero; e.g. 7 slots with 3 per row gives 3 rows.
-            int rowsNeeded = Mathf.CeilToInt((float)sortedTowers.Length / ElemPerRowCount);
+            int rowsNeeded = Mathf.CeilToInt((float)sortedSlots.Length / ElemPerRowCount);
 
             // Rows are only ever added; extras are deactivated instead of destroyed.
             while (rows.Count < rowsNeeded)
@@ -130,7 +130,7 @@ namespace UI
                 mainElasticLayoutGroup.AddChild(row.GetComponent<RectTransform>());
             }
 
-            int towerIndex = 0;
+            int slotIndex = 0;
             for (int r = 0; r < rows.Count; r++)
             {
                 ElasticLayoutGroup row = rows[r];
@@ -139,14 +139,14 @@ namespace UI
                     row.gameObject.SetActive(true);
                     for (int j = 0; j < ElemPerRowCount; j++)
                     {
-                        if (towerIndex >= sortedTowers.Length) break;
-                        TowerEnergy_TowerSlot tower = sortedTowers[towerIndex++];
+                        if (slotIndex >= sortedSlots.Length) break;
+                        TowerEnergy_TowerSlot slot = sortedSlots[slotIndex++];
 
                         // Reparents only when parent or position differ, avoiding a layout change
                         // every frame.
-                        if (tower.MyRecttransform.parent != row.transform || tower.MyRecttransform.GetSiblingIndex() != j)
+                        if (slot.MyRecttransform.parent != row.transform || slot.MyRecttransform.GetSiblingIndex() != j)
                         {
-                            row.AddChild(tower.MyRecttransform, false, j);
+                            row.AddChild(slot.MyRecttransform, false, j);
                         }
                     }
                 }
