@@ -12,7 +12,7 @@ namespace TitelScreen
         /// <summary>
         /// Starts on main, the panel shown first.
         /// </summary>
-        private E_Pannel currentPannel = 0;
+        private E_Pannel currentPannel = E_Pannel.main;
 
         public void Switch(E_Pannel e_Pannel)
         {
