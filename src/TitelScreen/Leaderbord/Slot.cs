@@ -61,9 +61,9 @@ namespace TitelScreen.Leaderbord
                     "yyyy-MM-dd HH:mm:ss",
                     CultureInfo.InvariantCulture,
                     DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
-                    out var dtLocal))
+                    out var dtUtc))
             {
-                return dtLocal.ToLocalTime().ToString("dd.MM.yyyy HH:mm");
+                return dtUtc.ToLocalTime().ToString("dd.MM.yyyy HH:mm");
             }
 
             return "err";
