@@ -84,9 +84,7 @@ namespace TitelScreen.Leaderbord
                 int milliseconds = totalMs % 1000;
 
                 // Formatieren, um die Ausgabe technisch korrekt zu strukturieren
-                string formattedTime = string.Format("{0:D2}min {1:D2}sec  {2:D3}ms", minutes, seconds, milliseconds);
-
-                return formattedTime;
+                return string.Format("{0:D2}min {1:D2}sec  {2:D3}ms", minutes, seconds, milliseconds);
             }
         }
 
