@@ -558,9 +558,9 @@ namespace Sprache
             /// Takes a factor, not a percent. (factor - 1) * 100 is rounded to a whole number, so
             /// 1.25 shows "+25%" and 2.0 shows "+100%".
             /// </summary>
-            public static string Upgrade_MehrTowerDamage(float damagePercentage)
+            public static string Upgrade_MehrTowerDamage(float damageMultiplier)
             {
-                var perc = Get.ToString.LongWithDots(Mathf.RoundToInt((damagePercentage - 1) * 100));
+                var perc = Get.ToString.LongWithDots(Mathf.RoundToInt((damageMultiplier - 1) * 100));
 
                 switch (CurrentLanguage)
                 {
