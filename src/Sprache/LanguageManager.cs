@@ -152,17 +152,17 @@ namespace Sprache
             public static string Damage(double damage, bool makesDamageOverTime)
             {
                 // Formatted once here and reused by every case.
-                var samage = Get.ToString.FormatedNumber(damage);
+                var dmg = Get.ToString.FormatedNumber(damage);
                 switch (CurrentLanguage)
                 {
-                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Schaden: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Englisch: return Get.UI.GenerateColoredText(("Damage: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Russisch: return Get.UI.GenerateColoredText(("Урон: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /с" : "", Col_txt_main));
-                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("傷害: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
-                    case Language.Japanisch: return Get.UI.GenerateColoredText(("ダメージ: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
-                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Danno: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Französisch: return Get.UI.GenerateColoredText(("Dégâts: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
-                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Daño: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
+                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Schaden: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Englisch: return Get.UI.GenerateColoredText(("Damage: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Russisch: return Get.UI.GenerateColoredText(("Урон: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /с" : "", Col_txt_main));
+                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("傷害: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
+                    case Language.Japanisch: return Get.UI.GenerateColoredText(("ダメージ: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
+                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Danno: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Französisch: return Get.UI.GenerateColoredText(("Dégâts: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
+                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Daño: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
                     default: throw new Exception("Sprache nicht gefunden");
                 }
             }
