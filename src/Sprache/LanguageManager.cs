@@ -152,17 +152,17 @@ namespace Sprache
             public static string Damage(double damage, bool makesDamageOverTime)
             {
                 // Formatted once here and reused by every case.
-                var samage = Get.ToString.FormatedNumber(damage);
+                var dmg = Get.ToString.FormatedNumber(damage);
                 switch (CurrentLanguage)
                 {
-                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Schaden: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Englisch: return Get.UI.GenerateColoredText(("Damage: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Russisch: return Get.UI.GenerateColoredText(("Урон: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /с" : "", Col_txt_main));
-                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("傷害: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
-                    case Language.Japanisch: return Get.UI.GenerateColoredText(("ダメージ: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
-                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Danno: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
-                    case Language.Französisch: return Get.UI.GenerateColoredText(("Dégâts: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
-                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Daño: ", Col_txt_main), (samage, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
+                    case Language.Deutsch: return Get.UI.GenerateColoredText(("Schaden: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Englisch: return Get.UI.GenerateColoredText(("Damage: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Russisch: return Get.UI.GenerateColoredText(("Урон: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /с" : "", Col_txt_main));
+                    case Language.ChinesischTrad: return Get.UI.GenerateColoredText(("傷害: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
+                    case Language.Japanisch: return Get.UI.GenerateColoredText(("ダメージ: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " / 秒" : "", Col_txt_main));
+                    case Language.Italienisch: return Get.UI.GenerateColoredText(("Danno: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? "/s" : "", Col_txt_main));
+                    case Language.Französisch: return Get.UI.GenerateColoredText(("Dégâts: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
+                    case Language.Spanisch: return Get.UI.GenerateColoredText(("Daño: ", Col_txt_main), (dmg, Col_txt_highlight), (makesDamageOverTime ? " /s" : "", Col_txt_main));
                     default: throw new Exception("Sprache nicht gefunden");
                 }
             }
@@ -558,9 +558,9 @@ namespace Sprache
             /// Takes a factor, not a percent. (factor - 1) * 100 is rounded to a whole number, so
             /// 1.25 shows "+25%" and 2.0 shows "+100%".
             /// </summary>
-            public static string Upgrade_MehrTowerDamage(float damagePercentage)
+            public static string Upgrade_MehrTowerDamage(float damageMultiplier)
             {
-                var perc = Get.ToString.LongWithDots(Mathf.RoundToInt((damagePercentage - 1) * 100));
+                var perc = Get.ToString.LongWithDots(Mathf.RoundToInt((damageMultiplier - 1) * 100));
 
                 switch (CurrentLanguage)
                 {

@@ -61,9 +61,9 @@ namespace TitelScreen.Leaderbord
                     "yyyy-MM-dd HH:mm:ss",
                     CultureInfo.InvariantCulture,
                     DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
-                    out var dtLocal))
+                    out var dtUtc))
             {
-                return dtLocal.ToLocalTime().ToString("dd.MM.yyyy HH:mm");
+                return dtUtc.ToLocalTime().ToString("dd.MM.yyyy HH:mm");
             }
 
             return "err";
@@ -84,9 +84,7 @@ namespace TitelScreen.Leaderbord
                 int milliseconds = totalMs % 1000;
 
                 // Formatieren, um die Ausgabe technisch korrekt zu strukturieren
-                string formattedTime = string.Format("{0:D2}min {1:D2}sec  {2:D3}ms", minutes, seconds, milliseconds);
-
-                return formattedTime;
+                return string.Format("{0:D2}min {1:D2}sec  {2:D3}ms", minutes, seconds, milliseconds);
             }
         }
 
