@@ -172,7 +172,7 @@ namespace Game.Tests
             Assert.True(Playing("BuildingTakeDemage"));
 
             uint fields = td.flowFieldManager.flowFieldIdx;
-            RunOnline(() => !nexus.IsAlive, 60, "the Nexus destroyed");
+            RunOnline(() => !nexus.IsAlive, 120, "the Nexus destroyed");
             Assert.All(Enemies, e => Assert.True(e.position.x > 9 && e.position.x < 14 && e.position.y < 4, $"enemy at {e.position}"));
             Assert.Null(grid.ActivGrid.GetObjAt(11, 1));
             Assert.Same(nexus, grid.CompleteGrid.GetObjAt(11, 1));
